@@ -1,0 +1,7 @@
+namespace BRATEDOR.BELRAVEL.Common.Client.Data
+{
+    public interface IVersionedData
+    {
+        int Version { get; }
+    }
+}
