@@ -1,5 +1,4 @@
 using BRATEDOR.PPS.ServiceContract.Data;
-using BRATEDOR.PPS.ServiceContract.ServiceBase;
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;

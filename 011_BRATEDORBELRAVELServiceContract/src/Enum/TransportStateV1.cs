@@ -1,9 +1,6 @@
 namespace BRATEDOR.BELRAVEL.ServiceContract.Enum
 {
-    /// <summary>
-    /// Unlike the other state enums, this one has the default int base.
-    /// </summary>
-    public enum TransportStateV1
+    public enum TransportStateV1 : ushort
     {
         Defined = 100,
         SentToComProc = 200,

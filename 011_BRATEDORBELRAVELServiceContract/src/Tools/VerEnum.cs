@@ -23,7 +23,7 @@ namespace BRATEDOR.BELRAVEL.ServiceContract.Tools
         {
             // The assert runs only in debug builds; the type check below always runs, since the
             // constraints also admit non-enum structs.
-            System.Diagnostics.Debug.Assert(Enum.GetUnderlyingType(typeof(TEnum)) == typeof(TUnderlyingtype));
+            System.Diagnostics.Debug.Assert(System.Enum.GetUnderlyingType(typeof(TEnum)) == typeof(TUnderlyingtype));
             Type t = typeof(TEnum);
             if (!t.IsEnum)
                 throw new InvalidOperationException(t.Name + " is not a valid Enum type");
@@ -37,7 +37,7 @@ namespace BRATEDOR.BELRAVEL.ServiceContract.Tools
         public TEnum Value => (TEnum)(object)_value;
 
         /// <summary>Gets a value determining whether the underlying value is defined for this enum.</summary>
-        public bool IsValueValid => Enum.IsDefined(typeof(TEnum), _value);
+        public bool IsValueValid => System.Enum.IsDefined(typeof(TEnum), _value);
 
 
 
