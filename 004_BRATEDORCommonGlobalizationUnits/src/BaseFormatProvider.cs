@@ -299,7 +299,7 @@ namespace BRATEDOR.Common.Globalization.Units
             {
                 // Integers become a mixed fraction with numerator 0 over 1; for example -3 becomes
                 // negative, whole 3, 0/1.
-                value = new MixedFraction(iResult < 0, (uint)Math.Abs(iResult), 0, 1);
+                value = new MixedFraction(iResult < 0, (uint)System.Math.Abs(iResult), 0, 1);
                 return ParseResult.Ok;
             }
 

@@ -7,7 +7,7 @@ namespace BRATEDOR.Common.Globalization.Units
     /// </summary>
     public static class DecimalPlacesExtension
     {
-        public static DecimalPlaces GetDecimalPlaces(uint decimalPlaces)
+        public static DecimalPlaces GetDecimalPlaces(this uint decimalPlaces)
         {
             // Counts 0 to 4 are cast straight to the enum, so F0 to F4 must keep the values 0 to
             // 4.

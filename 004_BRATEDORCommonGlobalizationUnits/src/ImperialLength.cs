@@ -35,7 +35,7 @@ namespace BRATEDOR.Common.Globalization.Units
 
 			// Rounding can turn the inch part into exactly 12, e.g. 11.99 in at 1/16 rounds to 12;
 			// that is carried into one more foot, away from zero.
-			if (Math.Abs(InchPartFractions.Whole) == 12 && !InchPartFractions.IsFraction)
+			if (System.Math.Abs(InchPartFractions.Whole) == 12 && !InchPartFractions.IsFraction)
 				{
 				Feet = Feet + (Feet < 0 ? -1 : 1);
 				InchPartFractions = MixedFraction.FromDouble(0, Denominator);

@@ -200,7 +200,7 @@ namespace BRATEDOR.Common.Globalization.Units
 				{
 				// Feet and inches are added by magnitude and the sign of the feet applied
 				// afterwards, so -2' 6" is -2.5 ft, not -1.5 ft.
-				resultInMeter = Math.Abs(GetValueInMeter(resultWhole, resultUnit3))
+				resultInMeter = System.Math.Abs(GetValueInMeter(resultWhole, resultUnit3))
 					+ GetValueInMeter(resultNumerator?.ToDouble(), resultUnit4);
 				// Sign comes only from the feet value, so a negative with zero feet loses its sign
 				// here.

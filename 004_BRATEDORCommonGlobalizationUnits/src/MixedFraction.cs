@@ -26,33 +26,33 @@ namespace BRATEDOR.Common.Globalization.Units
 		/// Truncation keeps the whole part and the fraction on the same side of zero; the fraction
 		/// is then rounded to the denominator.
 		/// </summary>
-		public static MixedFraction FromDouble(double value, Denominator denominator = Denominator.D16)
+		public static MixedFraction FromDouble(double value, Denominator denominator = Units.Denominator.D16)
 			{
 			bool negative = value < 0;
 
 			int fullValue = (int)value;
 
 			int denominatorValue = (int)denominator;
-			int numerator = (int)Math.Round(Math.Abs(value - fullValue) * denominatorValue);
+			int numerator = (int)System.Math.Round(System.Math.Abs(value - fullValue) * denominatorValue);
 
 			// A remainder that rounds up to a full unit is carried into Whole, e.g. 2.99 at 16
 			// gives 3, not 2 16/16.
 			if (numerator == denominatorValue)
 				{
-				return new MixedFraction(negative, (uint)(Math.Abs(fullValue) + 1), 0, (uint)denominatorValue);
+				return new MixedFraction(negative, (uint)(System.Math.Abs(fullValue) + 1), 0, (uint)denominatorValue);
 				}
 
 			// numerator & -numerator is the largest power of two dividing the numerator, which is
 			// the GCD with a power-of-two denominator: 12/16 reduces by 4 to 3/4. Zero yields 0,
 			// so the Max keeps the divisor at 1.
-			int gcd = Math.Max(numerator & -numerator, 1);
+			int gcd = System.Math.Max(numerator & -numerator, 1);
 
-			return new MixedFraction(negative, (uint)Math.Abs(fullValue), (uint)(numerator / gcd), (uint)(denominatorValue / gcd));
+			return new MixedFraction(negative, (uint)System.Math.Abs(fullValue), (uint)(numerator / gcd), (uint)(denominatorValue / gcd));
 			}
 
 		public double ToDouble()
 			{
-			double result = Math.Abs(Whole) + (double)Numerator / Denominator;
+			double result = System.Math.Abs(Whole) + (double)Numerator / Denominator;
 			return Negative ? -result : result;
 			}
 

@@ -102,9 +102,9 @@ namespace BRATEDOR.Common.Globalization.Units
 			switch (lengthValueFormat)
 			{
 			case LengthValueFormat.ImperialDecimalFoot:
-				return Math.Max(ConstIUMilliFoot, value);
+				return System.Math.Max(ConstIUMilliFoot, value);
 			case LengthValueFormat.ImperialDecimalInch:
-				return Math.Max(ConstIUInch, value);
+				return System.Math.Max(ConstIUInch, value);
 			default:
 				return value;
 			}

@@ -129,13 +129,13 @@ namespace BRATEDOR.Common.Globalization.Units
         /// <summary>
         /// Multiplies by the reciprocal constant instead of dividing by ConstFootToMeter.
         /// </summary>
-        public static double ConvertMeterToFoot(double valueMeter)
+        public static double ConvertMeterToFoot(this double valueMeter)
             => valueMeter * ConstMeterToFoot;
-        public static double ConvertMeterToInch(double valueMeter)
+        public static double ConvertMeterToInch(this double valueMeter)
             => valueMeter * ConstMeterToInch;
-        public static double ConvertInchToMeter(double valueInch)
+        public static double ConvertInchToMeter(this double valueInch)
             => valueInch * ConstInchToMeter;
-        public static double ConvertFootToMeter(double valueFoot)
+        public static double ConvertFootToMeter(this double valueFoot)
             => valueFoot * ConstFootToMeter;
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace BRATEDOR.Common.Globalization.Units
         public static double ConvertKilogramPerMeter2ToPoundPerFoot2(double valueKilogramPerMeter2)
             => ConvertKilogramToPound(valueKilogramPerMeter2 * ConstFoot2ToMeter2);
 
-        public static double ConvertKiloNewtonToKip(double valueKiloNewton)
+        public static double ConvertKiloNewtonToKip(this double valueKiloNewton)
             => valueKiloNewton * ConstKiloNewtonToKip;
 
         public static double ConvertKipToKiloNewton(double valueKip)
@@ -334,7 +334,7 @@ namespace BRATEDOR.Common.Globalization.Units
         /// The overloads are chosen by enum type, so the same name checks membership in a different
         /// set per quantity.
         /// </summary>
-        public static bool IsSiUnit(LengthValueFormat lengthValueFormat)
+        public static bool IsSiUnit(this LengthValueFormat lengthValueFormat)
         {
             return _siLengthValueFormats.Contains(lengthValueFormat);
         }
@@ -468,7 +468,7 @@ namespace BRATEDOR.Common.Globalization.Units
             }
         }
 
-        public static bool IsSiUnit(AreaValueFormat areaValueFormat)
+        public static bool IsSiUnit(this AreaValueFormat areaValueFormat)
         {
             return _siAreaValueFormats.Contains(areaValueFormat);
         }
@@ -851,7 +851,7 @@ namespace BRATEDOR.Common.Globalization.Units
             }
         }
 
-        public static bool IsSiUnit(VolumeValueFormat volumeValueFormat)
+        public static bool IsSiUnit(this VolumeValueFormat volumeValueFormat)
         {
             return _siVolumeValueFormats.Contains(volumeValueFormat);
         }
@@ -981,7 +981,7 @@ namespace BRATEDOR.Common.Globalization.Units
             }
         }
 
-        public static bool IsSiUnit(WeightValueFormat weightValueFormat)
+        public static bool IsSiUnit(this WeightValueFormat weightValueFormat)
         {
             return _siWeightValueFormats.Contains(weightValueFormat);
         }
@@ -1236,7 +1236,7 @@ namespace BRATEDOR.Common.Globalization.Units
             }
         }
 
-        public static bool IsSiUnit(ForceValueFormat forceValueFormat)
+        public static bool IsSiUnit(this ForceValueFormat forceValueFormat)
         {
             return _siForceValueFormats.Contains(forceValueFormat);
         }

@@ -84,7 +84,7 @@ namespace BRATEDOR.Common.Logging
         public void WriteError(string message, System.Exception e)
         {
             // Only the HResult, message and exception type are written.
-            this.Write(e.GetProtocolText(false, message, ExceptionProtocolDetails.HResult | ExceptionProtocolDetails.Message | ExceptionProtocolDetails.ExceptionType), LoggerLevel.Error);
+            this.Write(e.GetProtocolText(false, message, ExceptionProtocolDetails.None), LoggerLevel.Error);
         }
 
         protected virtual void Write(string message, LoggerLevel level)
@@ -123,11 +123,11 @@ namespace BRATEDOR.Common.Logging
                         sb.AppendLine();
                         sb.Append(dateSpace + m);
                     }
-                    this.Protocol.Write(sb.ToString(), (short)level);
+                    this.Protocol.Write(sb.ToString(), level.GetOldLevelValue());
                 }
                 else
                 {
-                    this.Protocol.Write(string.Format(CultureInfo.InvariantCulture, "{0} {1}", System.DateTime.Now.ToString("yy-MM-dd HH:mm:ss.ffff"), message), (short)level);
+                    this.Protocol.Write(string.Format(CultureInfo.InvariantCulture, "{0} {1}", System.DateTime.Now.ToString("yy-MM-dd HH:mm:ss.ffff"), message), level.GetOldLevelValue());
                 }
             }
 

@@ -24,7 +24,7 @@ public class ErrorHandlingService : IErrorHandlingService, IDisposable
     long maxProtocolFileSize, 
     Encoding encoding)
   : this(protocolFullFileName, maxProtocolFileSize, encoding, 
-    ExceptionProtocolDetails.FullDetails)
+    ExceptionProtocolDetails.All)
   {
   }
   

@@ -4,21 +4,6 @@ using BRATEDOR.Common.UI.Tools;
 namespace BRATEDOR.Common.UI.Tools
 {
     /// <summary>
-    /// Параметр действия процесса во время ошибки.
-    /// </summary>
-    public enum Severity
-    {
-        /// <summary>Ошибка не известна.</summary>
-        Unknown,
-        /// <summary>Предупреждение.</summary>
-        Warning,
-        /// <summary>Ошибка.</summary>
-        Error,
-        /// <summary>Фатальная ошибка.</summary>
-        FatalError
-    }
-
-    /// <summary>
     /// Идентификатор языка.
     /// </summary>
     public enum LanguageId : ushort

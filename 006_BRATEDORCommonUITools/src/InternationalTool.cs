@@ -24,9 +24,9 @@ namespace BRATEDOR.Common.UI.Tools
 				{LanguageId.Polish,          "pl-PL" },
 				{LanguageId.Danish,          "da-DK" },
 				{LanguageId.Russian,         "ru-RU" },
-				{LanguageId.PortugueseIB,    "pt-PT" },
+				{LanguageId.Portugese,       "pt-PT" },
 				{LanguageId.English,         "en-US" },
-				{LanguageId.ChineseSimp,     "zh-Hans" },
+				{LanguageId.Chinese,         "zh-Hans" },
 				{LanguageId.Slovak,          "sk-SK" },
 				{LanguageId.Korean,          "ko-KR" },
             };
@@ -39,7 +39,7 @@ namespace BRATEDOR.Common.UI.Tools
 
 		public static string GetShortLanguageCode(LanguageId languageId)
 		{
-			// For a language with no entry this returns null. For ChineseSimp it returns "zh".
+			// For a language with no entry this returns null. For Chinese it returns "zh".
 			return GetLanguageCode(languageId)?.Substring(0, 2);
 		}
 
@@ -57,7 +57,7 @@ namespace BRATEDOR.Common.UI.Tools
 		{
 			try
 			{
-				// "zh-CHS" is mapped to "zh-Hans" so it matches the ChineseSimp entry.
+				// "zh-CHS" is mapped to "zh-Hans" so it matches the Chinese entry.
 				if (code == "zh-CHS")
 					code = "zh-Hans";
 				// Every code except zh-Hans is cut to its two-letter language part, so "de-AT"

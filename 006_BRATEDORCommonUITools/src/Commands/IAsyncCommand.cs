@@ -21,7 +21,7 @@ namespace BRATEDOR.Common.UI.Tools.Commands
         /// <returns>
         /// Задача, представляющая асинхронное выполнение обработчика команды.
         /// </returns>
-        Task ExecuteAsync(object parameter);
+        Task ExecuteAsync(object parameter = null);
 
         #endregion //Методы
     }

@@ -1,0 +1,36 @@
+// Stand-in for Xamarin.Essentials DeviceInfo and DevicePlatform: the app runs on the Android phone stand-in.
+using System;
+
+namespace Xamarin.Essentials
+{
+    public static class DeviceInfo
+    {
+        public static DevicePlatform Platform => DevicePlatform.Android;
+    }
+
+    public readonly struct DevicePlatform : IEquatable<DevicePlatform>
+    {
+        private readonly string _name;
+
+        private DevicePlatform(string name)
+        {
+            _name = name;
+        }
+
+        public static DevicePlatform Android { get; } = new DevicePlatform("Android");
+
+        public static DevicePlatform UWP { get; } = new DevicePlatform("UWP");
+
+        public bool Equals(DevicePlatform other) => string.Equals(_name, other._name, StringComparison.Ordinal);
+
+        public override bool Equals(object obj) => obj is DevicePlatform other && Equals(other);
+
+        public override int GetHashCode() => _name == null ? 0 : _name.GetHashCode();
+
+        public override string ToString() => _name ?? string.Empty;
+
+        public static bool operator ==(DevicePlatform left, DevicePlatform right) => left.Equals(right);
+
+        public static bool operator !=(DevicePlatform left, DevicePlatform right) => !left.Equals(right);
+    }
+}
