@@ -159,7 +159,7 @@ namespace BRATEDOR.Stockyard.Common
         /// Each pair links an article to its delivery unit, so the result lines up with the given
         /// articles.
         /// </summary>
-        Task<IEnumerable<(IArticleInfo, IDeliveryUnit)>> GetDeliveryUnitsByArticlesAsync(IEnumerable<IArticleInfo> articles);
+        Task<IEnumerable<(IArticleInfo article, IDeliveryUnit deliveryUnit)>> GetDeliveryUnitsByArticlesAsync(IEnumerable<IArticleInfo> articles);
         Task UpdateDeliveryUnitAsync(IDeliveryUnit deliveryUnit);
 
         Task<bool> IsDeliveryUnitSetCheckedPossibleAsync();
