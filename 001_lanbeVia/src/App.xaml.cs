@@ -4,6 +4,7 @@ using lanbeVia.Settings;
 using global::System;
 using global::System.Globalization;
 using Xamarin.Forms;
+using BRATEDOR.Common.UI.Tools;
 using BRATEDOR.Stockyard.Common;
 using BRATEDOR.Stockyard.Common.Client;
 using BRATEDOR.Stockyard.Common.Client.Enum;

@@ -300,7 +300,7 @@ namespace lanbeVia
 			{
 				ErrorInfo.Reset();
 
-				await ParentPage.Navigation.PushAsync(new StorePosListPage(StorePosListViewType.InventoryOrStoreIn, null));
+				await ParentPage.Navigation.PushAsync(new StorePosListPage(StorePosListViewType.View, null));
 			}
 			catch (Exception ex)
 			{
@@ -427,7 +427,7 @@ namespace lanbeVia
 			MainActionByElectronicId mainAction = MobileClientService.GetMainActionByElectronicId(type, scancode);
 			switch (mainAction)
 			{
-				case MainActionByElectronicId.RebookByDeliveryUnit:
+				case MainActionByElectronicId.OpenRebook:
 					// A scan names the rebook variant explicitly, so the Rebook_ByPositionsEnabled
 					// setting does not apply here.
 					await OpenRebookAsync(OpenRebookType.Rebook, type, scancode);
@@ -435,11 +435,11 @@ namespace lanbeVia
 					// opening failed.
 					ParentPage.ResetScanInput();
 					break;
-				case MainActionByElectronicId.RebookByStorePosition:
+				case MainActionByElectronicId.OpenRebookByPositions:
 					await OpenRebookAsync(OpenRebookType.RebookByPositions, type, scancode);
 					ParentPage.ResetScanInput();
 					break;
-				case MainActionByElectronicId.DeliveryUnitDetails:
+				case MainActionByElectronicId.ShowDeliveryUnitDetails:
 					try
 					{
 						ErrorInfo.Reset();
@@ -451,7 +451,7 @@ namespace lanbeVia
 						ErrorInfo.Set(() => Resources.DeliveryUnitListErrorOpeningDetails, ex);
 					}
 					break;
-				case MainActionByElectronicId.DeliveryUnitCheck:
+				case MainActionByElectronicId.OpenDeliveryUnitCheck:
 					try
 					{
 						ErrorInfo.Reset();
@@ -463,7 +463,7 @@ namespace lanbeVia
 						ErrorInfo.Set(() => Resources.DeliveryUnitListErrorOpeningCheck, ex);
 					}
 					break;
-                case MainActionByElectronicId.TransportsForDeliveryUnit:
+                case MainActionByElectronicId.OpenDeliveryUnitTransports:
                     try
 					{
 						ErrorInfo.Reset();

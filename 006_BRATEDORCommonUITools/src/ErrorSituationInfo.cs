@@ -71,7 +71,7 @@ namespace BRATEDOR.Common.UI.Tools
       IsError                 = true;
     }
 
-    public void Set(Func<string> errorDisplayTextCallback, Exception exc)
+    public void Set(Func<string> errorDisplayTextCallback, Exception exc = null)
     {
       _displayTextCallback    = errorDisplayTextCallback;
       _displayText            = null;

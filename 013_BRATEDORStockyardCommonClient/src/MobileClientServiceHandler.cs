@@ -16,7 +16,7 @@ namespace BRATEDOR.Stockyard.Common.Client
 {
     /// <summary>
     /// Forwards every IMobileClientService member to the back-end chosen by ServerType. While no
-    /// back-end is selected, queries return false, empty sequences, Undefined, NotConnected or
+    /// back-end is selected, queries return false, empty sequences, NoAction, Deactivated or
     /// null, commands do nothing, and the three RebookAsync-style calls throw
     /// NotImplementedException.
     /// </summary>
@@ -158,9 +158,9 @@ namespace BRATEDOR.Stockyard.Common.Client
         }
 
         /// <summary>
-        /// Reads NotConnected while no back-end is selected.
+        /// Reads Deactivated while no back-end is selected.
         /// </summary>
-        public NotifConnectionState NotifConnectionState => _service?.NotifConnectionState ?? NotifConnectionState.NotConnected;
+        public NotifConnectionState NotifConnectionState => _service?.NotifConnectionState ?? NotifConnectionState.Deactivated;
 
         public IEnumerable<ElectronicId.Type> GetValidMainElectronicIds()
         {
@@ -169,7 +169,7 @@ namespace BRATEDOR.Stockyard.Common.Client
 
         public MainActionByElectronicId GetMainActionByElectronicId(ElectronicId.Type type, string scancode)
         {
-            return _service?.GetMainActionByElectronicId(type, scancode) ?? MainActionByElectronicId.Undefined;
+            return _service?.GetMainActionByElectronicId(type, scancode) ?? MainActionByElectronicId.NoAction;
         }
 
         public IEnumerable<ISettingsPage> GetServerSettingsPages()
@@ -357,7 +357,7 @@ namespace BRATEDOR.Stockyard.Common.Client
 
         public MultiRebookActionByElectronicId GetMultiRebookActionByElectronicId(ArticleListViewType parentViewType, ElectronicId.Type type, string scancode)
         {
-            return _service?.GetMultiRebookActionByElectronicId(parentViewType, type, scancode) ?? MultiRebookActionByElectronicId.Undefined;
+            return _service?.GetMultiRebookActionByElectronicId(parentViewType, type, scancode) ?? MultiRebookActionByElectronicId.NoAction;
         }
 
         public async Task<string> GetRackNumberByElectronicIdAsync(ElectronicId.Type type, string scancode)
@@ -472,7 +472,7 @@ namespace BRATEDOR.Stockyard.Common.Client
 
         public MainActionByElectronicId GetDeliveryUnitListActionByElectronicId(DeliveryUnitListViewType viewType, ElectronicId.Type type, string scancode)
         {
-            return _service?.GetDeliveryUnitListActionByElectronicId(viewType, type, scancode) ?? MainActionByElectronicId.Undefined;
+            return _service?.GetDeliveryUnitListActionByElectronicId(viewType, type, scancode) ?? MainActionByElectronicId.NoAction;
         }
 
         public async Task<IDeliveryUnit> GetDeliveryUnitAsync(int deliveryUnit_Id)

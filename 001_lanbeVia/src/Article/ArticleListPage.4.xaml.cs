@@ -1,16 +1,13 @@
 using lanbeVia.Common;
 using lanbeVia.Converter;
-using BRATEDOR.Stockyard.Common.Client.Services;
-using BRATEDOR.Stockyard.Common.Shared;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace lanbeVia.Article
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ArticleListPage : BaseContentPage, IArticleListPage
     {
-        protected override DataTemplate LoadDataTemplate()
+        private DataTemplate LoadDataTemplate()
         {
             // The factory runs once per realised cell, so each row gets its own controls and
             // bindings.

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using lanbeVia.ScanInput;
 using BRATEDOR.Stockyard.Common.Data;
 using BRATEDOR.Stockyard.Common.Enum;
-using BRATEDOR.Stockyard.Common.ScanInput;
 
 namespace lanbeVia.Article
 {
@@ -30,6 +29,9 @@ namespace lanbeVia.Article
         private ArticleListPage(ArticleListViewType type, IStore store, IStorePosition storePosition)
         {
             InitializeComponent();
+            // The rows come from LoadDataTemplate: the XAML templates bind an article type that
+            // exists nowhere, while these bind the list's hold, reset and scrap commands.
+            _articleList.ItemTemplate = LoadDataTemplate();
             Type = type;
  
             // Must run after InitializeComponent, which sets the BindingContext this property

@@ -582,7 +582,7 @@ namespace lanbeVia.Article
         }
 
         /// <summary>
-        /// The article's OperationState tracks the call: InProcess while running, then Ok, or Error
+        /// The article's OperationState tracks the call: WaitingForResponse while running, then Done, or Error
         /// together with the shown error.
         /// </summary>
         private async System.Threading.Tasks.Task SetArticleFabricationHoldAsync(IArticleInfo article)
@@ -590,9 +590,9 @@ namespace lanbeVia.Article
             try
             {
                 ErrorInfo.Reset();
-                article.OperationState = OperationState.InProcess;
+                article.OperationState = OperationState.WaitingForResponse;
                 await MobileClientService.SetArticleFabricationHoldAsync(article);
-                article.OperationState = OperationState.Ok;
+                article.OperationState = OperationState.Done;
             }
             catch (Exception ex)
             {
@@ -613,9 +613,9 @@ namespace lanbeVia.Article
             try
             {
                 ErrorInfo.Reset();
-                article.OperationState = OperationState.InProcess;
+                article.OperationState = OperationState.WaitingForResponse;
                 await MobileClientService.SetArticleQualityCheckHoldAsync(article);
-                article.OperationState = OperationState.Ok;
+                article.OperationState = OperationState.Done;
             }
             catch (Exception ex)
             {
@@ -636,9 +636,9 @@ namespace lanbeVia.Article
             try
             {
                 ErrorInfo.Reset();
-                article.OperationState = OperationState.InProcess;
+                article.OperationState = OperationState.WaitingForResponse;
                 await MobileClientService.ResetArticleQualityCheckAsync(article);
-                article.OperationState = OperationState.Ok;
+                article.OperationState = OperationState.Done;
             }
             catch (Exception ex)
             {
@@ -676,9 +676,9 @@ namespace lanbeVia.Article
                 try
                 {
                     ErrorInfo.Reset();
-                    article.OperationState = OperationState.InProcess;
+                    article.OperationState = OperationState.WaitingForResponse;
                     await MobileClientService.SetArticleFabricationHoldAsync(article);
-                    article.OperationState = OperationState.Ok;
+                    article.OperationState = OperationState.Done;
                 }
                 catch (Exception ex)
                 {
@@ -713,9 +713,9 @@ namespace lanbeVia.Article
                 try
                 {
                     ErrorInfo.Reset();
-                    article.OperationState = OperationState.InProcess;
+                    article.OperationState = OperationState.WaitingForResponse;
                     await MobileClientService.SetArticleQualityCheckHoldAsync(article);
-                    article.OperationState = OperationState.Ok;
+                    article.OperationState = OperationState.Done;
                 }
                 catch (Exception ex)
                 {
@@ -749,9 +749,9 @@ namespace lanbeVia.Article
                 try
                 {
                     ErrorInfo.Reset();
-                    article.OperationState = OperationState.InProcess;
+                    article.OperationState = OperationState.WaitingForResponse;
                     await MobileClientService.ResetArticleQualityCheckAsync(article);
-                    article.OperationState = OperationState.Ok;
+                    article.OperationState = OperationState.Done;
                 }
                 catch (Exception ex)
                 {
@@ -777,9 +777,9 @@ namespace lanbeVia.Article
             try
             {
                 ErrorInfo.Reset();
-                article.OperationState = OperationState.InProcess;
+                article.OperationState = OperationState.WaitingForResponse;
                 await MobileClientService.ScrapArticleAsync(article);
-                article.OperationState = OperationState.Ok;
+                article.OperationState = OperationState.Done;
             }
             catch (Exception ex)
             {

@@ -3,6 +3,7 @@ using Plugin.Toasts;
 using BRATEDOR.Stockyard.Common;
 using System;
 using System.Globalization;
+using System.Linq.Expressions;
 using System.Resources;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
@@ -148,6 +149,9 @@ namespace lanbeVia.Common
         public event PropertyChangedEventHandler PropertyChanged;
         protected virtual void NotifyPropertyChanged([CallerMemberName]string propertyName = "") =>
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+
+        protected void NotifyPropertyChanged<T>(Expression<Func<T>> property) =>
+            NotifyPropertyChanged(((MemberExpression)property.Body).Member.Name);
 
         #endregion
     }

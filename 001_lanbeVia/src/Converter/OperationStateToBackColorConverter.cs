@@ -26,11 +26,11 @@ namespace lanbeVia.Converter
         {
             switch (state)
             {
-                case OperationState.None:
+                case OperationState.WaitingForInput:
                     return Color.LightGray;
-                case OperationState.InProcess:
+                case OperationState.WaitingForResponse:
                     return Color.Yellow;
-                case OperationState.Ok:
+                case OperationState.Done:
                     return Color.Green;
                 case OperationState.Error:
                     return Color.Red;

@@ -9,18 +9,18 @@ namespace lanbeVia.Converter
         public OperationStateToTextConverter() : base(GetOperationStateText) { }
 
         /// <summary>
-        /// Short status marks. Finished maps to an empty string, so a completed operation shows no
+        /// Short status marks. Done maps to an empty string, so a completed operation shows no
         /// mark. Unlisted states show "???", and a null value gives null.
         /// </summary>
         public static string GetOperationStateText(OperationState state)
         {
             switch (state)
             {
-                case OperationState.Empty:
+                case OperationState.WaitingForInput:
                     return "-";
-                case OperationState.Started:
+                case OperationState.WaitingForResponse:
                     return "…";
-                case OperationState.Finished:
+                case OperationState.Done:
                     return "";
                 case OperationState.Error:
                     return "!!";

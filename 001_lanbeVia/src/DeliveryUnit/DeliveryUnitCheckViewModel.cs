@@ -337,7 +337,7 @@ namespace lanbeVia.DeliveryUnit
          // tap from sending a parallel request for the same item.
          return deliveryUnitItem != null
              && deliveryUnitItem.State.IsChecked
-             && deliveryUnitItem.CheckOperationState != OperationState.InOperation;
+             && deliveryUnitItem.CheckOperationState != OperationState.WaitingForResponse;
       }
 
       private async Task ResetDeliveryUnitItemAsync(IDeliveryUnitItem deliveryUnitItem)
@@ -347,11 +347,11 @@ namespace lanbeVia.DeliveryUnit
             ErrorInfo.Reset();
             // The item is marked busy before the service call and the guards are reevaluated, so
             // its commands are disabled while the request runs.
-            deliveryUnitItem.CheckOperationState = OperationState.InOperation;
+            deliveryUnitItem.CheckOperationState = OperationState.WaitingForResponse;
             BaseCommand.InvalidateCanExecuteChanged();
 
             await MobileClientService.ResetDeliveryUnitItem(deliveryUnitItem);
-            deliveryUnitItem.CheckOperationState = OperationState.Completed;
+            deliveryUnitItem.CheckOperationState = OperationState.Done;
          }
          catch (Exception ex)
          {
@@ -373,7 +373,7 @@ namespace lanbeVia.DeliveryUnit
          // Only an unchecked item with no check operation running can be marked checked.
          return deliveryUnitItem != null
              && !deliveryUnitItem.State.IsChecked
-             && deliveryUnitItem.CheckOperationState != OperationState.InOperation;
+             && deliveryUnitItem.CheckOperationState != OperationState.WaitingForResponse;
       }
 
       private async Task SetDeliveryUnitItemCheckedAsync(IDeliveryUnitItem deliveryUnitItem)
@@ -381,11 +381,11 @@ namespace lanbeVia.DeliveryUnit
          try
          {
             ErrorInfo.Reset();
-            deliveryUnitItem.CheckOperationState = OperationState.InOperation;
+            deliveryUnitItem.CheckOperationState = OperationState.WaitingForResponse;
             BaseCommand.InvalidateCanExecuteChanged();
 
             await MobileClientService.SetDeliveryUnitItemChecked(deliveryUnitItem);
-            deliveryUnitItem.CheckOperationState = OperationState.Completed;
+            deliveryUnitItem.CheckOperationState = OperationState.Done;
          }
          catch (Exception ex)
          {
@@ -430,7 +430,7 @@ namespace lanbeVia.DeliveryUnit
          try
          {
             ErrorInfo.Reset();
-            await ParentPage.Navigation.PushAsync(new ArticleListPage(ArticleListViewType.Full, deliveryUnitItem?.CurrentPosition));
+            await ParentPage.Navigation.PushAsync(new ArticleListPage(ArticleListViewType.StoreIn, deliveryUnitItem?.CurrentPosition));
          }
          catch (Exception ex)
          {

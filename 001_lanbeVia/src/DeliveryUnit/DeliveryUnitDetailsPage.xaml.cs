@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 namespace lanbeVia.DeliveryUnit
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("DeliveryUnit\\DeliveryUnitDetailsPage.xaml")]
     public partial class DeliveryUnitDetailsPage : BaseContentPage, IDeliveryUnitDetailsPage, ISessionViewModelPage
     {
         #region instance methods

@@ -1,4 +1,3 @@
-using EventArgsNotification;
 using lanbeVia.Common;
 using BRATEDOR.Barcode.Definitions;
 using BRATEDOR.Common.UI.Tools;
@@ -183,7 +182,7 @@ namespace lanbeVia.DeliveryUnit
                 {
                     case DeliveryUnitListViewType.Check:
                         return Properties.Resources.DeliveryUnitListForCheckTitle;
-                    case DeliveryUnitListViewType.Transport:
+                    case DeliveryUnitListViewType.Transports:
                         return Properties.Resources.DeliveryUnitListForTransportTitle;
                     case DeliveryUnitListViewType.View:
                         return Properties.Resources.DeliveryUnitListForViewTitle;
@@ -550,7 +549,7 @@ namespace lanbeVia.DeliveryUnit
         public async void CommandOnItemTap(IDeliveryUnit deliveryUnit)
         {
             // Tapping runs the action that matches the list type: check for Check, transports for
-            // Transport, details for View. Any other type does nothing.
+            // Transports, details for View. Any other type does nothing.
             switch (ParentPage.Type)
             {
                 case DeliveryUnitListViewType.Check:
@@ -561,7 +560,7 @@ namespace lanbeVia.DeliveryUnit
                         await OpenDeliveryUnitCheckCommand.ExecuteAsync(deliveryUnit);
                     }
                     break;
-                case DeliveryUnitListViewType.Transport:
+                case DeliveryUnitListViewType.Transports:
                     if (CanOpenTransportList(deliveryUnit))
                     {
                         await OpenTransportListCommand.ExecuteAsync(deliveryUnit);
@@ -598,7 +597,7 @@ namespace lanbeVia.DeliveryUnit
                 default:
                     ErrorInfo.Set(() => Properties.Resources.MainErrorNoAction);
                     break;
-                case MainActionByElectronicId.Rebook:
+                case MainActionByElectronicId.OpenRebook:
                     try
                     {
                         ErrorInfo.Reset();
@@ -612,7 +611,7 @@ namespace lanbeVia.DeliveryUnit
                         ErrorInfo.Set(() => Properties.Resources.MainErrorOpeningRebook, exc);
                     }
                     break;
-                case MainActionByElectronicId.RebookPositions:
+                case MainActionByElectronicId.OpenRebookByPositions:
                     try
                     {
                         ErrorInfo.Reset();
@@ -636,7 +635,7 @@ namespace lanbeVia.DeliveryUnit
                         ErrorInfo.Set(() => Properties.Resources.DeliveryUnitListErrorOpeningDetails, exc);
                     }
                     break;
-                case MainActionByElectronicId.ShowDeliveryUnitCheck:
+                case MainActionByElectronicId.OpenDeliveryUnitCheck:
                     try
                     {
                         ErrorInfo.Reset();
@@ -648,7 +647,7 @@ namespace lanbeVia.DeliveryUnit
                         ErrorInfo.Set(() => Properties.Resources.DeliveryUnitListErrorOpeningCheck, exc);
                     }
                     break;
-                case MainActionByElectronicId.ShowDeliveryUnitTransports:
+                case MainActionByElectronicId.OpenDeliveryUnitTransports:
                     try
                     {
                         ErrorInfo.Reset();

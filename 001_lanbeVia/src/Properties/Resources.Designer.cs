@@ -363,6 +363,18 @@ namespace lanbeVia.Properties {
             }
         }
 
+        internal static string ImgMesFrom {
+            get {
+                return ResourceManager.GetString("ImgMesFrom", resourceCulture);
+            }
+        }
+        
+        internal static string ImgMesTo {
+            get {
+                return ResourceManager.GetString("ImgMesTo", resourceCulture);
+            }
+        }
+        
         internal static string LoadingData {
             get {
                 return ResourceManager.GetString("LoadingData", resourceCulture);
@@ -405,6 +417,12 @@ namespace lanbeVia.Properties {
             }
         }
 
+        internal static string Logistic {
+            get {
+                return ResourceManager.GetString("Logistic", resourceCulture);
+            }
+        }
+        
         internal static string LogoutTitle {
             get {
                 return ResourceManager.GetString("LogoutTitle", resourceCulture);
@@ -483,6 +501,12 @@ namespace lanbeVia.Properties {
             }
         }
         
+        internal static string OnlineSynced {
+            get {
+                return ResourceManager.GetString("OnlineSynced", resourceCulture);
+            }
+        }
+        
         internal static string OpenSettings {
             get {
                 return ResourceManager.GetString("OpenSettings", resourceCulture);
@@ -495,6 +519,12 @@ namespace lanbeVia.Properties {
             }
         }
 
+        internal static string PackageLabel {
+            get {
+                return ResourceManager.GetString("PackageLabel", resourceCulture);
+            }
+        }
+        
         internal static string PackageSizeShortLabel {
             get {
                 return ResourceManager.GetString("PackageSizeShortLabel", resourceCulture);

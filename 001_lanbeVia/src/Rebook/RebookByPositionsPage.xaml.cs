@@ -1,6 +1,6 @@
 using lanbeVia.Common;
 using lanbeVia.ScanInput;
-using BRATEDOR.Barcode.Definitions.ElectronicId;
+using static BRATEDOR.Barcode.Definitions.ElectronicId;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

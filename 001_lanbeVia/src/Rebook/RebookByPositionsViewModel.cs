@@ -156,8 +156,8 @@ namespace lanbeVia.Rebook
         /// A move needs both positions loaded, both still unrecorded, and two different positions;
         /// scanning the same position twice never enables the command.
         /// </summary>
-        private bool CanRebook => Source.IsStorePositionLoaded && Source.StorePositionOperationState == OperationState.Unrecorded &&
-                                  Destination.IsStorePositionLoaded && Destination.StorePositionOperationState == OperationState.Unrecorded &&
+        private bool CanRebook => Source.IsStorePositionLoaded && Source.StorePositionOperationState == OperationState.Done &&
+                                  Destination.IsStorePositionLoaded && Destination.StorePositionOperationState == OperationState.Done &&
                                   Source.StorePosition.Id != Destination.StorePosition.Id;
 
         public async Task RebookAsync()
@@ -177,7 +177,7 @@ namespace lanbeVia.Rebook
 
                 // Rebook
                 var result = await MobileClientService.RebookByPositionsAsync(Source.StorePosition, Destination.StorePosition, false, _keepCarrier);
-                if (result == RebookResult.Conflict)
+                if (result == RebookResult.NotPossible)
                 {
                     // With asking disabled, a conflict is always retried as a forced move;
                     // otherwise the user decides.

@@ -3,7 +3,7 @@ using lanbeVia.DeliveryUnit;
 using lanbeVia.Properties;
 using lanbeVia.Settings;
 using lanbeVia.StorePosition;
-using BRATEDOR.Barcode.Definitions.ElectronicId;
+using static BRATEDOR.Barcode.Definitions.ElectronicId;
 using BRATEDOR.Common.UI.Tools;
 using BRATEDOR.Common.UI.Tools.Commands;
 using BRATEDOR.Stockyard.Common.Data;
@@ -46,12 +46,12 @@ namespace lanbeVia.Rebook
                 ShowErrorDetailsCommand,
                 MobileClientService,
                 Strings,
-                showBarcode: null,
-                loadingStateChanged: (isLoading) => IsLoadingData = isLoading,
-                parentHasUnifiedErrorDisplay: null,
-                updateCart: null,
-                getTextsForMark: () => GetTextListForMark().Distinct().ToArray(),
-                parent: this);
+                storePositionChangedCallback: null,
+                setIsLoadingDataCallback: (isLoading) => IsLoadingData = isLoading,
+                isPositionNotOkCallback: null,
+                isPositionOkCallback: null,
+                getTextForMarkPositionCallback: () => GetTextListForMark().Distinct().ToArray(),
+                settingsParent: this);
 
             Articles = new ReadOnlyObservableCollection<ArticleAdditionalInfo>(InnerArticles);
 
@@ -203,7 +203,7 @@ namespace lanbeVia.Rebook
         /// validation on start.
         /// </summary>
         protected override bool IsSessionValidationOnStart { get => true; }
-        [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] private BRATEDOR.Stockyard.Common.Enum.OperationState _articleOperationState = BRATEDOR.Stockyard.Common.Enum.OperationState.Init;
+        [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)] private BRATEDOR.Stockyard.Common.Enum.OperationState _articleOperationState = BRATEDOR.Stockyard.Common.Enum.OperationState.WaitingForInput;
 
         /// <summary>
         /// <para>If we are loading / sending data to sattion</para>
@@ -255,12 +255,12 @@ namespace lanbeVia.Rebook
             // action.
             switch (MobileClientService.GetMultiRebookActionByElectronicId(ParentViewType, type, scancode))
             {
-                case BRATEDOR.Stockyard.Common.Enum.MultiRebookActionByElectronicId.StorePosition:
+                case BRATEDOR.Stockyard.Common.Enum.MultiRebookActionByElectronicId.SetDestination:
                 {
                     await Destination.InitializeByElectronicIdAsync(scancode);
                     break;
                 }
-                case BRATEDOR.Stockyard.Common.Enum.MultiRebookActionByElectronicId.RackNumber:
+                case BRATEDOR.Stockyard.Common.Enum.MultiRebookActionByElectronicId.SetRackNumber:
                 {
                     try
                     {
@@ -384,11 +384,11 @@ namespace lanbeVia.Rebook
                     return;
                 }
 
-                // First attempt passes false; only a Canceled result leads to the second call with
+                // First attempt passes false; only a NotPossible result leads to the second call with
                 // true, so a conflict never forces the move without passing through this branch.
                 var rebookResult = await MobileClientService.RebookAsync(Articles.Select(a=>a.Article), Destination.StorePosition, false, RackNumber);
 
-                if (rebookResult == BRATEDOR.Stockyard.Common.Enum.RebookResult.Canceled)
+                if (rebookResult == BRATEDOR.Stockyard.Common.Enum.RebookResult.NotPossible)
                 {
                     // When asking on conflict is switched off in the settings, the retry runs
                     // without a prompt; otherwise it runs only if the user answers yes.
@@ -404,7 +404,7 @@ namespace lanbeVia.Rebook
                     }
                 }
 
-                // Runs whether the result is Done, Canceled or anything else, so the destination
+                // Runs whether the result is Ok, NotPossible or anything else, so the destination
                 // list is cleared and the page closes even when the user declined the retry; only
                 // the success notice depends on the result.
                 Destination.ResetStorePosItems();
@@ -412,8 +412,8 @@ namespace lanbeVia.Rebook
                 await CloseAsync();
 
                 // The notice is shown after closing, so it appears over the previous page; any
-                // result other than Done closes silently.
-                if (rebookResult == BRATEDOR.Stockyard.Common.Enum.RebookResult.Done)
+                // result other than Ok closes silently.
+                if (rebookResult == BRATEDOR.Stockyard.Common.Enum.RebookResult.Ok)
                 {
                     await ShowToastNotificationAsync(Resources.RebookTitle, Resources.RebookDoneSuccesfully);
                 }

@@ -44,13 +44,15 @@ namespace lanbeVia.Rebook
                 async () => await CheckPlannedDestinationAsync(),
                 isLoading => IsLoadingData = isLoading,
                 () => !IsSameDestinationOrNotDefined,
-                parent: this);
+                null,
+                null,
+                this);
             ArticleErrorInfo.Init(ShowErrorDetailsCommand);
             StoreCommissErrorInfo.Init(ShowErrorDetailsCommand);
             RebookErrorInfo.Init(ShowErrorDetailsCommand);
             RebookCommand = new RelayAsyncCommand(_ => RebookAsync(), _ => CanRebook);
             PerformSearchCommand = new RelayAsyncCommand<string>(PerformSearchAsync, CanPerformSearch);
-            ToggleScanSearchCommand = new RelayCommand(_ => ToggleScanSearch(), _ => CanToggleScanSearch, executeOnUIThread: false);
+            ToggleScanSearchCommand = new RelayCommand(_ => ToggleScanSearch(), _ => CanToggleScanSearch);
         }
 
         public void Initialize(IRebookPage parentPage, bool? keepCarrier)
@@ -310,7 +312,7 @@ namespace lanbeVia.Rebook
                     await Destination.InitializeByElectronicIdAsync(scancode);
                 }
             }
-            else if (ElectronicId.IsInternArticle(type) || type == ElectronicId.Type.InternTu)
+            else if (ElectronicId.IsInternArticle(type) || type == ElectronicId.Type.ExternCode)
             {
                 await InitializeByArticleElectronicIdAsync(scancode);
             }
@@ -330,15 +332,15 @@ namespace lanbeVia.Rebook
                 _isInitializingArticle = true;
                 try
                 {
-                    ArticleOperationState = OperationState.Loading;
+                    ArticleOperationState = OperationState.WaitingForResponse;
                     ArticleInfo = await MobileClientService.GetArticleInfoAsync(scancode);
                     if (!IsArticleInfoLoaded)
                     {
-                        // An article that is not found is reported, but the state is set to Ok
+                        // An article that is not found is reported, but the state is set to Done
                         // rather than Error, because the lookup itself succeeded. CanRebook still
                         // fails, since no article is loaded.
                         ArticleErrorInfo.Set(() => Resources.ArticleInfoNotFound, null);
-                        ArticleOperationState = OperationState.Ok;
+                        ArticleOperationState = OperationState.Done;
                         return;
                     }
                 }
@@ -357,7 +359,7 @@ namespace lanbeVia.Rebook
                     ArticleOperationState = OperationState.Error;
                     return;
                 }
-                ArticleOperationState = OperationState.Ok;
+                ArticleOperationState = OperationState.Done;
                 await CheckPlannedDestinationAsync();
             }
             catch (Exception e)
@@ -377,7 +379,7 @@ namespace lanbeVia.Rebook
         {
             ArticleErrorInfo.Reset();
             StoreCommissErrorInfo.Reset();
-            ArticleOperationState = OperationState.Empty;
+            ArticleOperationState = OperationState.WaitingForInput;
             ArticleInfo = null;
             StoreCommiss = null;
         }
@@ -428,10 +430,10 @@ namespace lanbeVia.Rebook
         public IAsyncCommand RebookCommand { get; }
 
         /// <summary>
-        /// The move needs a loaded article and a loaded destination, both in state Ok. A commission
+        /// The move needs a loaded article and a loaded destination, both in state Done. A commission
         /// is optional and is passed as null when it is missing.
         /// </summary>
-        private bool CanRebook => IsArticleInfoLoaded && ArticleOperationState == OperationState.Ok && Destination.IsStorePositionLoaded && Destination.StorePositionOperationState == OperationState.Ok;
+        private bool CanRebook => IsArticleInfoLoaded && ArticleOperationState == OperationState.Done && Destination.IsStorePositionLoaded && Destination.StorePositionOperationState == OperationState.Done;
 
         public async Task RebookAsync()
         {
@@ -445,8 +447,8 @@ namespace lanbeVia.Rebook
                     RebookErrorInfo.Set(() => Resources.LoginFailed, null);
                     return;
                 }
-                var result = await MobileClientService.RebookAsync(ArticleInfo, Destination.StorePosition, userWantsExpliciteRebook: false, StoreCommiss?.StoreCommiss, StoreCommiss?.Transport, keepCarrier: _keepCarrier);
-                // A refused move is retried with userWantsExpliciteRebook set to true. Without
+                var result = await MobileClientService.RebookAsync(ArticleInfo, Destination.StorePosition, doAnyway: false, StoreCommiss?.StoreCommiss, StoreCommiss?.Transport, keepCarrier: _keepCarrier);
+                // A refused move is retried with doAnyway set to true. Without
                 // Rebook_AskInCaseOfConflict the retry happens without asking; otherwise only when
                 // the user confirms.
                 if (result == RebookResult.NotPossible)
@@ -464,7 +466,7 @@ namespace lanbeVia.Rebook
                     {
                         // The result of the explicit retry is not checked; the inputs are reset
                         // below either way.
-                        await MobileClientService.RebookAsync(ArticleInfo, Destination.StorePosition, userWantsExpliciteRebook: true, StoreCommiss?.StoreCommiss, StoreCommiss?.Transport, keepCarrier: _keepCarrier);
+                        await MobileClientService.RebookAsync(ArticleInfo, Destination.StorePosition, doAnyway: true, StoreCommiss?.StoreCommiss, StoreCommiss?.Transport, keepCarrier: _keepCarrier);
                     }
                 }
                 // Both the article and the destination are cleared after any completed attempt,
@@ -556,7 +558,7 @@ namespace lanbeVia.Rebook
                 // article.
                 RebookErrorInfo.Reset();
                 ArticleInfo = result;
-                ArticleOperationState = OperationState.Ok;
+                ArticleOperationState = OperationState.Done;
                 await CheckPlannedDestinationAsync();
                 // Cleared after use so the same query can be run again and the search bar appears
                 // empty.

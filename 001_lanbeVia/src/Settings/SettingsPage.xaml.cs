@@ -1,6 +1,5 @@
 using BRATEDOR.Common.Globalization.Units;
 using BRATEDOR.Stockyard.Common.Communication;
-using BRATEDOR.Stockyard.Common.Configuration;
 using BRATEDOR.Stockyard.Common.Settings;
 using System.Collections.Generic;
 using System.Linq;
@@ -66,8 +65,8 @@ namespace lanbeVia.Settings
         public static IValueConverter ServerConnectionStateTextValueConverter { get; } = new Converter.GenericConverter<ServerConnectionState, string>(
                 s => s switch
                 {
-                    ServerConnectionState.NotValid => Properties.Resources.ServerEndPointAddressNotValid,
-                    ServerConnectionState.Valid => Properties.Resources.ServerEndPointAddressValid,
+                    ServerConnectionState.EndPointAddressNotValid => Properties.Resources.ServerEndPointAddressNotValid,
+                    ServerConnectionState.EndPointAddressValid => Properties.Resources.ServerEndPointAddressValid,
                     ServerConnectionState.Connecting => Properties.Resources.ServerConnecting,
                     ServerConnectionState.Connected => Properties.Resources.ServerConnected,
                     ServerConnectionState.Disconnected => Properties.Resources.ServerDisconnected,
@@ -78,12 +77,12 @@ namespace lanbeVia.Settings
             );
 
         /// <summary>
-        /// Valid has no color of its own and falls back to the default.
+        /// EndPointAddressValid has no color of its own and falls back to the default.
         /// </summary>
         public static IValueConverter ServerConnectionStateColorValueConverter { get; } = new Converter.GenericConverter<ServerConnectionState, Color>(
                s => s switch
                {
-                   ServerConnectionState.NotValid => Color.Red,
+                   ServerConnectionState.EndPointAddressNotValid => Color.Red,
                    ServerConnectionState.Connecting => Color.Orange,
                    ServerConnectionState.Connected => Color.DarkGreen,
                    ServerConnectionState.Disconnected => Color.DarkRed,
@@ -104,11 +103,11 @@ namespace lanbeVia.Settings
 
         /// <summary>
         /// Enabling this cell also enables its Tapped handler, so a recheck by tap is possible only
-        /// once the address is valid or a connection result exists; NotValid and Connecting block
+        /// once the address is valid or a connection result exists; EndPointAddressNotValid and Connecting block
         /// it.
         /// </summary>
         public static IValueConverter ServerConnectionStateEnableValueConverter { get; } = new Converter.GenericConverter<ServerConnectionState, bool>(
-               s => s == ServerConnectionState.Valid
+               s => s == ServerConnectionState.EndPointAddressValid
                || s == ServerConnectionState.Connected || s == ServerConnectionState.Disconnected,
                null,
                null
@@ -118,7 +117,7 @@ namespace lanbeVia.Settings
         public static IValueConverter NotifConnectionStateColorValueConverter { get; } = new Converter.GenericConverter<NotifConnectionState, Color>(
                 s => s switch
                 {
-                    NotifConnectionState.Initializing => Color.Yellow,
+                    NotifConnectionState.Reconnecting => Color.Yellow,
                     NotifConnectionState.Connecting => Color.Orange,
                     NotifConnectionState.Connected => Color.YellowGreen,
                     NotifConnectionState.Disconnected => Color.Red,
@@ -129,10 +128,10 @@ namespace lanbeVia.Settings
             );
 
         /// <summary>
-        /// The indicator box is hidden only while the notification state is Unknown.
+        /// The indicator box is hidden only while the notification state is Deactivated.
         /// </summary>
         public static IValueConverter NotifConnectionStateVisibleValueConverter { get; } = new Converter.GenericConverter<NotifConnectionState, bool>(
-               s => s != NotifConnectionState.Unknown,
+               s => s != NotifConnectionState.Deactivated,
                null,
                null
            );

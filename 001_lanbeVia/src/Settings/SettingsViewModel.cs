@@ -5,6 +5,8 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using lanbeVia.Common;
 using BRATEDOR.Common.Globalization.Date;
+using BRATEDOR.Common.UI.Tools;
+using LanguageId = BRATEDOR.Common.UI.Tools.LanguageId;
 using BRATEDOR.Common.Globalization.Units;
 using BRATEDOR.Stockyard.Common;
 using BRATEDOR.Stockyard.Common.Client;
@@ -185,7 +187,7 @@ public class SettingsViewModel : BaseViewModel
         }
     }
 
-    public ClientServerType[] ServerTypes { get; } = new ClientServerType[] { ClientServerType.Belravel, ClientServerType.Pps, ClientServerType.Pps_DE };
+    public ClientServerType[] ServerTypes { get; } = new ClientServerType[] { ClientServerType.BELRAVEL, ClientServerType.PPS1, ClientServerType.PPS4 };
 
     public ClientServerType ServerType
     {
@@ -203,7 +205,7 @@ public class SettingsViewModel : BaseViewModel
 
             // The service must get the new type before host and port are read, since the endpoint
             // is built for that type.
-            MobileClientService.ServerType = AppSettings.ServerType;
+            (MobileClientService as MobileClientServiceHandler).ServerType = AppSettings.ServerType;
 
             // Host and port are stored per server type, so switching type swaps both shown values.
             NotifyPropertyChanged(nameof(ServerName));
@@ -229,9 +231,9 @@ public class SettingsViewModel : BaseViewModel
         {
             switch (ServerType)
             {
-                case ClientServerType.Belravel:    return AppSettings.Belravel_ServerName;
-                case ClientServerType.Pps:    return AppSettings.Pps1_ServerName;
-                case ClientServerType.Pps_DE: return AppSettings.Pps4_ServerName;
+                case ClientServerType.BELRAVEL:    return AppSettings.Belravel_ServerName;
+                case ClientServerType.PPS1:    return AppSettings.Pps1_ServerName;
+                case ClientServerType.PPS4: return AppSettings.Pps4_ServerName;
             }
 
             return null;
@@ -243,9 +245,9 @@ public class SettingsViewModel : BaseViewModel
 
             switch (ServerType)
             {
-                case ClientServerType.Belravel:    AppSettings.Belravel_ServerName  = value; break;
-                case ClientServerType.Pps:    AppSettings.Pps1_ServerName = value; break;
-                case ClientServerType.Pps_DE: AppSettings.Pps4_ServerName = value; break;
+                case ClientServerType.BELRAVEL:    AppSettings.Belravel_ServerName  = value; break;
+                case ClientServerType.PPS1:    AppSettings.Pps1_ServerName = value; break;
+                case ClientServerType.PPS4: AppSettings.Pps4_ServerName = value; break;
             }
 
             NotifyPropertyChanged();
@@ -264,9 +266,9 @@ public class SettingsViewModel : BaseViewModel
         {
             switch (ServerType)
             {
-                case ClientServerType.Belravel:    return AppSettings.Belravel_ServerPort;
-                case ClientServerType.Pps:    return AppSettings.Pps1_ServerPort;
-                case ClientServerType.Pps_DE: return AppSettings.Pps4_ServerPort;
+                case ClientServerType.BELRAVEL:    return AppSettings.Belravel_ServerPort;
+                case ClientServerType.PPS1:    return AppSettings.Pps1_ServerPort;
+                case ClientServerType.PPS4: return AppSettings.Pps4_ServerPort;
             }
 
             return null;
@@ -278,9 +280,9 @@ public class SettingsViewModel : BaseViewModel
 
             switch (ServerType)
             {
-                case ClientServerType.Belravel:    AppSettings.Belravel_ServerPort  = value; break;
-                case ClientServerType.Pps:    AppSettings.Pps1_ServerPort = value; break;
-                case ClientServerType.Pps_DE: AppSettings.Pps4_ServerPort = value; break;
+                case ClientServerType.BELRAVEL:    AppSettings.Belravel_ServerPort  = value; break;
+                case ClientServerType.PPS1:    AppSettings.Pps1_ServerPort = value; break;
+                case ClientServerType.PPS4: AppSettings.Pps4_ServerPort = value; break;
             }
 
             NotifyPropertyChanged();
@@ -302,9 +304,9 @@ public class SettingsViewModel : BaseViewModel
 
         bool isValid = MobileClientService.IsEndpointAddressValid;
 
-        // An address that passes the check is marked Tested; only a real connection attempt can
-        // give Valid or Invalid.
-        ServerConnectionState = isValid ? ServerConnectionState.Tested : ServerConnectionState.Undefined;
+        // An address that passes the check is marked EndPointAddressValid; only a real connection attempt can
+        // give Connected or Disconnected.
+        ServerConnectionState = isValid ? ServerConnectionState.EndPointAddressValid : ServerConnectionState.EndPointAddressNotValid;
 
         if (tryConnection && isValid)
         {
@@ -322,7 +324,7 @@ public class SettingsViewModel : BaseViewModel
         {
             if (IsServerConfigSame(serverName, serverPort))
             {
-                ServerConnectionState = ServerConnectionState.TestingConnection;
+                ServerConnectionState = ServerConnectionState.Connecting;
 
                 try
                 {
@@ -333,14 +335,14 @@ public class SettingsViewModel : BaseViewModel
                     if (!IsServerConfigSame(serverName, serverPort))
                         return;
 
-                    ServerConnectionState = isValid ? ServerConnectionState.Valid : ServerConnectionState.Invalid;
+                    ServerConnectionState = isValid ? ServerConnectionState.Connected : ServerConnectionState.Disconnected;
                 }
                 catch (Exception)
                 {
-                    // An exception counts as Invalid, but only if the settings are still those
+                    // An exception counts as Disconnected, but only if the settings are still those
                     // that were tested.
                     if (IsServerConfigSame(serverName, serverPort))
-                        ServerConnectionState = ServerConnectionState.Invalid;
+                        ServerConnectionState = ServerConnectionState.Disconnected;
                 }
             }
         }
@@ -412,6 +414,12 @@ public class SettingsViewModel : BaseViewModel
     }
 
     #endregion
+
+    /// <summary>
+    /// The formats the unit policy allows; CurrentUnitIs has no format of its own and is not offered.
+    /// </summary>
+    public LengthValueFormat[] LengthValueFormats => System.Enum.GetValues(typeof(LengthValueFormat)).Cast<LengthValueFormat>()
+        .Where(f => f != LengthValueFormat.CurrentUnitIs && UnitsTool.IsValidLengthValueFormat(f)).ToArray();
 
     public LengthValueFormat LengthFormat
     {

@@ -1,4 +1,4 @@
-using BRATEDOR.Barcode.Definitions.ElectronicId;
+using static BRATEDOR.Barcode.Definitions.ElectronicId;
 using System;
 using System.Linq;
 using Xamarin.Forms;

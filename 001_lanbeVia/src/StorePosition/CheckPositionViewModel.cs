@@ -1,14 +1,12 @@
 using lanbeVia.Common;
 using lanbeVia.Properties;
 using lanbeVia.Settings;
-using lanbeVia.Store;
 using BRATEDOR.Barcode.Definitions;
 using BRATEDOR.Common.UI.Tools;
 using BRATEDOR.Common.UI.Tools.Commands;
 using BRATEDOR.Stockyard.Common;
 using BRATEDOR.Stockyard.Common.Data;
 using BRATEDOR.Stockyard.Common.Enum;
-using BRATEDOR.Stockyard.Common.Http;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -117,7 +115,7 @@ namespace lanbeVia.StorePosition
 
         #region ArticlePosInfo related stuff
 
-        private OperationState _articleOperationState = OperationState.Nothing;
+        private OperationState _articleOperationState = OperationState.WaitingForInput;
 
         public OperationState ArticleOperationState
         {
@@ -131,7 +129,7 @@ namespace lanbeVia.StorePosition
 
                 _articleOperationState = value;
                 NotifyPropertyChanged(nameof(ArticleOperationState));
-                // Command availability depends on this state (CanRebook requires DataLoaded), so
+                // Command availability depends on this state (CanRebook requires Done), so
                 // commands are re-queried on every change.
                 BaseCommand.InvalidateCanExecuteChanged();
             }
@@ -218,7 +216,7 @@ namespace lanbeVia.StorePosition
                     await Destination.InitializeByElectronicIdAsync(scancode);
                 }
             }
-            else if (ElectronicId.IsInternArticle(type) || type == ElectronicId.Type.BarcodeInternalOrder)
+            else if (ElectronicId.IsInternArticle(type) || type == ElectronicId.Type.ExternCode)
             {
                 await InitializeByArticleElectronicIdAsync(scancode);
             }
@@ -239,41 +237,41 @@ namespace lanbeVia.StorePosition
                 ResetArticleInfoItems();
                 try
                 {
-                    // entering state "LoadingData"
-                    ArticleOperationState = OperationState.LoadingData;
+                    // entering state "WaitingForResponse"
+                    ArticleOperationState = OperationState.WaitingForResponse;
                     ArticlePosInfo = await MobileClientService.GetArticlePositionAsync(scancode);
-                    // A null result is "not found", not a failure: the state becomes DataLoaded
+                    // A null result is "not found", not a failure: the state becomes Done
                     // with an error text, and no comparison is made.
                     if (!IsArticleInfoLoaded)
                     {
                         ArticleErrorInfo.Set(() => Resources.ArticleInfoNotFound);
-                        ArticleOperationState = OperationState.DataLoaded;
+                        ArticleOperationState = OperationState.Done;
                         return;
                     }
                 }
                 catch (Exception x)
                 {
                     ArticleErrorInfo.Set(() => Resources.ArticleInfoErrorLoading, x);
-                    ArticleOperationState = OperationState.LoadingDataFailed;
+                    ArticleOperationState = OperationState.Error;
                     return;
                 }
 
-                // The state must be DataLoaded before the comparison, because CanRebook checks it
+                // The state must be Done before the comparison, because CanRebook checks it
                 // when the rebook command runs from the prompt.
-                ArticleOperationState = OperationState.DataLoaded;
+                ArticleOperationState = OperationState.Done;
                 await CheckPlannedDestinationAsync();
             }
             catch (Exception x)
             {
                 ArticleErrorInfo.Set(() => Resources.ArticleInfoErrorLoading, x);
-                ArticleOperationState = OperationState.LoadingDataFailed;
+                ArticleOperationState = OperationState.Error;
             }
         }
 
         private void ResetArticleInfoItems()
         {
             ArticleErrorInfo.Reset();
-            ArticleOperationState = OperationState.Nothing;
+            ArticleOperationState = OperationState.WaitingForInput;
             ArticlePosInfo = null;
         }
 
@@ -346,9 +344,9 @@ namespace lanbeVia.StorePosition
             get { return
                 ArticlePosInfo?.StorePosition?.Id != Destination.StorePosition?.Id &&
                 IsArticleInfoLoaded && 
-                ArticleOperationState == OperationState.DataLoaded && 
+                ArticleOperationState == OperationState.Done && 
                 Destination.IsStorePositionLoaded &&
-                Destination.StorePositionOperationState == OperationState.DataLoaded; }
+                Destination.StorePositionOperationState == OperationState.Done; }
         }
 
         public async Task RebookAsync()
@@ -365,18 +363,18 @@ namespace lanbeVia.StorePosition
                     return;
                 }
 
-                var rebookResult = await MobileClientService.RebookAsync(ArticlePosInfo.ArticleInfo, Destination.StorePosition);
+                var rebookResult = await MobileClientService.RebookAsync(ArticlePosInfo.ArticleInfo, Destination.StorePosition, false, null, null);
                 // On conflict the move is forced, either at once or only after the user confirms,
                 // depending on the setting. Declining still falls through to the reset below.
-                if (rebookResult == RebookResult.Conflict)
+                if (rebookResult == RebookResult.NotPossible)
                 {
                     if (!AppSettings.Rebook_AskInCaseOfConflict)
                     {
-                        await MobileClientService.RebookAsync(ArticlePosInfo.ArticleInfo, Destination.StorePosition, enforce: true);
+                        await MobileClientService.RebookAsync(ArticlePosInfo.ArticleInfo, Destination.StorePosition, true, null, null);
                     }
                     else if (await ParentPage.DisplayAlert(Resources.RebookTitle, Resources.RebookNotPossibleDoAgain, Resources.ButtonYes, Resources.ButtonNo))
                     {
-                        await MobileClientService.RebookAsync(ArticlePosInfo.ArticleInfo, Destination.StorePosition, enforce: true);
+                        await MobileClientService.RebookAsync(ArticlePosInfo.ArticleInfo, Destination.StorePosition, true, null, null);
                     }
                 }
 

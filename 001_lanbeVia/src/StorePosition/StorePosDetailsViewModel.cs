@@ -8,12 +8,6 @@ using BRATEDOR.Stockyard.Common;
 using BRATEDOR.Stockyard.Common.Data;
 using lanbeVia.Common;
 using lanbeVia.Data;
-using lanbeVia.DeliveryUnits;
-using lanbeVia.OutputPrinters;
-using lanbeVia.OutputPrinters.Printers;
-using lanbeVia.OutputPrinters.TemplateData;
-using BRATEDOR.Common.UI.Tools.Messages;
-using lanbeVia.Common.Messages;
 using lanbeVia.Properties;
 
 namespace lanbeVia.StorePosition

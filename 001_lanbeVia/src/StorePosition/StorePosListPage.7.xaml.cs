@@ -1,5 +1,4 @@
 using lanbeVia.Common;
-using lanbeVia.UI;
 using BRATEDOR.Common.UI.Tools;
 using BRATEDOR.Common.UI.Tools.Commands;
 using BRATEDOR.Stockyard.Common.Data;
@@ -19,7 +18,6 @@ namespace lanbeVia.StorePosition
     /// <summary>
     /// A page to show all stores and store pos of a selected store (and search for store pos).
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StorePosListPage : BaseContentPage, IStorePosListPage, Common.ISessionViewModelPage, Common.IModalPage<IStorePosition>
     {
         /// <summary>
@@ -176,7 +174,7 @@ namespace lanbeVia.StorePosition
                 // Pages without a type, and the position search, show the placeholder title.
                 switch (ParentPage?.Type)
                 {
-                    case StorePosListViewType.StorePosList: return Properties.Resources.StorePosListTitle;
+                    case StorePosListViewType.View: return Properties.Resources.StorePosListTitle;
                     case StorePosListViewType.ArticleQualityCheck: return Properties.Resources.ArticleQualityCheckTitle;
                     case StorePosListViewType.StoreIn: return Properties.Resources.StoreInTitle;
                     // This fallback text is not localized.
@@ -260,12 +258,12 @@ namespace lanbeVia.StorePosition
         {
             switch (ParentPage?.Type)
             {
-                case StorePosListViewType.StorePosList: return Settings.AppSettings.StorePosList_SelectedStoreId;
+                case StorePosListViewType.View: return Settings.AppSettings.StorePosList_SelectedStoreId;
                 case StorePosListViewType.ArticleQualityCheck: return Settings.AppSettings.ArticleListQC_SelectedStoreId;
                 case StorePosListViewType.StoreIn: return Settings.AppSettings.StoreIn_SelectedStoreId;
                 // The search dialog takes its store from the caller and never from settings. The
                 // setter below also never writes it back to settings.
-                case StorePosListViewType.StorePositionSearch: return _initSelectedStoreId;
+                case StorePosListViewType.PositionSearch: return _initSelectedStoreId;
                 default: return null;
             }
         }
@@ -289,7 +287,7 @@ namespace lanbeVia.StorePosition
                 {
                     switch (ParentPage?.Type)
                     {
-                        case StorePosListViewType.StorePosList:
+                        case StorePosListViewType.View:
                             Settings.AppSettings.StorePosList_SelectedStoreId = _selectedStore.Id;
                             break;
                         case StorePosListViewType.ArticleQualityCheck:
@@ -330,7 +328,7 @@ namespace lanbeVia.StorePosition
         /// <value>
         ///   <c>true</c> if this instance is position search page; otherwise, <c>false</c>.
         /// </value>
-        public bool IsPositionSearchPage => ParentPage?.Type == StorePosListViewType.StorePositionSearch;
+        public bool IsPositionSearchPage => ParentPage?.Type == StorePosListViewType.PositionSearch;
 
         #endregion
 
@@ -452,7 +450,7 @@ namespace lanbeVia.StorePosition
             // switch by view type
             switch (ParentPage?.Type)
             {
-                case StorePosListViewType.StorePosList:
+                case StorePosListViewType.View:
                     // Each mode checks its command's CanExecute itself, because the command is
                     // executed directly and not through a binding.
                     if (!CanShowStorePosDetails(storePosition)) return;
@@ -466,7 +464,7 @@ namespace lanbeVia.StorePosition
                     if (!CanOpenArticleStoreIn(storePosition)) return;
                     await OpenArticleStoreInCommand.ExecuteAsync(storePosition);
                     break;
-                case StorePosListViewType.StorePositionSearch:
+                case StorePosListViewType.PositionSearch:
                     // In search mode a tap picks the position, returns it through Result and
                     // closes the modal page. A null tap, at the end of the list, is ignored.
                     if (storePosition is null) return;
@@ -537,7 +535,7 @@ namespace lanbeVia.StorePosition
             try
             {
                 ErrorInfo.Reset();
-                await ParentPage.Navigation.PushAsync(new Article.ArticleListPage(ArticleListViewType.ArticleQualityCheck, pos));
+                await ParentPage.Navigation.PushAsync(new Article.ArticleListPage(ArticleListViewType.QualityCheck, pos));
             }
             catch (Exception ex)
             {
@@ -568,7 +566,7 @@ namespace lanbeVia.StorePosition
             try
             {
                 ErrorInfo.Reset();
-                await ParentPage.Navigation.PushAsync(new Article.ArticleListPage(ArticleListViewType.ArticleQualityCheck, store));
+                await ParentPage.Navigation.PushAsync(new Article.ArticleListPage(ArticleListViewType.QualityCheck, store));
             }
             catch (Exception ex)
             {

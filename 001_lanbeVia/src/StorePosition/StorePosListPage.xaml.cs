@@ -44,10 +44,10 @@ namespace lanbeVia.StorePosition
         {
             if (packageCount == 0)
             {
-                return Resources.NoPackageOnStorePos;
+                return Properties.Resources.NoPackageOnStorePos;
             }
 
-            return string.Format(Resources.PackageCountOnStorePos, packageCount);
+            return string.Format(Properties.Resources.PackageCountOnStorePos, packageCount);
         }
     }
 }

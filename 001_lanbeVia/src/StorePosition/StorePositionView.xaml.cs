@@ -1,11 +1,5 @@
-using lanbeVia.InputValidator;
-using lanbeVia.Resources;
-using lanbeVia.Resources.StorePositionMatrix;
-using lanbeVia.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using BRATEDOR.Stockyard.Common.Dtos.StorePositionMatrix;
-using lanbeVia.Model;
 
 namespace lanbeVia.StorePosition
 {

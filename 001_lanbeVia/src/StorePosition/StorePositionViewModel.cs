@@ -441,10 +441,10 @@ namespace lanbeVia.StorePosition
                 // must clear it separately.
                 if (_selectedStorePosition != null)
                 {
-                    StorePositionOperationState = OperationState.Working;
+                    StorePositionOperationState = OperationState.WaitingForResponse;
                     StorePosErrorInfo.Reset();
                     StorePosition = _selectedStorePosition;
-                    StorePositionOperationState = OperationState.Succeeded;
+                    StorePositionOperationState = OperationState.Done;
 
                     _storePositionChangedCallback?.Invoke();
                 }
@@ -461,11 +461,11 @@ namespace lanbeVia.StorePosition
                 ResetStorePosItems();
 
                 IsInitializingByElectronicId = true;
-                StorePositionOperationState = OperationState.Working;
+                StorePositionOperationState = OperationState.WaitingForResponse;
                 StorePosition = await MobileClientService.GetStorePositionAsync(scancode);
 
-                // A scan with no match still ends as Succeeded and raises the callback, with
-                // StorePosition null and a "not found" message. Only an exception gives Failed,
+                // A scan with no match still ends as Done and raises the callback, with
+                // StorePosition null and a "not found" message. Only an exception gives Error,
                 // and then no callback is raised.
                 if (!IsStorePositionLoaded)
                 {
@@ -473,7 +473,7 @@ namespace lanbeVia.StorePosition
                     StorePosErrorInfo.Set(() => Properties.Resources.StorePositionInfoNotFound, null);
                 }
 
-                StorePositionOperationState = OperationState.Succeeded;
+                StorePositionOperationState = OperationState.Done;
                 _storePositionChangedCallback?.Invoke();
             }
             catch (Exception exc)
@@ -481,7 +481,7 @@ namespace lanbeVia.StorePosition
                 StorePosErrorInfo.Set(
                     () => Properties.Resources.StorePositionInfoErrorLoading,
                     exc);
-                StorePositionOperationState = OperationState.Failed;
+                StorePositionOperationState = OperationState.Error;
             }
             finally
             {
@@ -497,7 +497,7 @@ namespace lanbeVia.StorePosition
         {
             StorePosErrorInfo.Reset();
             SelectedStorePosition = null;
-            StorePositionOperationState = OperationState.NotStarted;
+            StorePositionOperationState = OperationState.WaitingForInput;
             StorePosition = null;
         }
 
@@ -528,7 +528,7 @@ namespace lanbeVia.StorePosition
                 IsInitializingByElectronicId = true;
 
                 var page = new StorePosListPage(
-                    StorePosListViewType.Search,
+                    StorePosListViewType.PositionSearch,
                     SettingsParent.SelectedStoreId, 
                     _getTextForMarkPositionCallback?.Invoke());
 
@@ -538,7 +538,7 @@ namespace lanbeVia.StorePosition
                 var storeId = page.SelectedStoreId;
 
                 // A closed or empty search page returns here after the reset, so the state stays
-                // NotStarted, StorePosition stays null and no callback is raised.
+                // WaitingForInput, StorePosition stays null and no callback is raised.
                 if (storePosition == null) 
                     // Nothing found (store not found or store position not found);
                     return;
@@ -552,7 +552,7 @@ namespace lanbeVia.StorePosition
 
                 StorePosErrorInfo.Reset();
                 StorePosition = storePosition;
-                StorePositionOperationState = OperationState.Succeeded;
+                StorePositionOperationState = OperationState.Done;
                 _storePositionChangedCallback?.Invoke();
             }
             catch (Exception exc)
@@ -560,7 +560,7 @@ namespace lanbeVia.StorePosition
                 StorePosErrorInfo.Set(
                     () => Properties.Resources.StorePositionInfoErrorLoading,
                     exc);
-                StorePositionOperationState = OperationState.Failed;
+                StorePositionOperationState = OperationState.Error;
             }
             finally
             {

@@ -1,7 +1,6 @@
 using BRATEDOR.Barcode.Definitions;
 using BRATEDOR.Common.UI.Tools;
 using BRATEDOR.Common.UI.Tools.Commands;
-using BRATEDOR.Common.UI.Tools.Destination;
 using BRATEDOR.Stockyard.Common;
 using BRATEDOR.Stockyard.Common.Data;
 using BRATEDOR.Stockyard.Common.Enum;
@@ -130,7 +129,7 @@ namespace lanbeVia.Transport
         /// <summary>
         /// Operation state for loading data.
         /// </summary>
-        private OperationState _articleOperationState = OperationState.NotLoaded;
+        private OperationState _articleOperationState = OperationState.WaitingForInput;
         public OperationState ArticleOperationState
         {
             get { return _articleOperationState; }
@@ -232,7 +231,7 @@ namespace lanbeVia.Transport
                 }
             }
             //Artikel intern nummer ist in Scancode enthalten.
-            else if (ElectronicId.IsInternArticle(type) || type == ElectronicId.Type.OldGmw1Intern)
+            else if (ElectronicId.IsInternArticle(type) || type == ElectronicId.Type.ExternCode)
             {
                 await InitializeByArticleElectronicIdAsync(scancode);
             }
@@ -257,16 +256,16 @@ namespace lanbeVia.Transport
                 _isInitializingArticle = true;
                 try
                 {
-                    ArticleOperationState = OperationState.Loading;
+                    ArticleOperationState = OperationState.WaitingForResponse;
 
                     var newArticleInfo = await MobileClientService.GetArticleInfoAsync(scancode);
-                    // An unknown article ends in Succeeded with an error message, while a wrong
-                    // package or a lookup failure ends in Invalid. In both cases ArticleInfo stays
+                    // An unknown article ends in Done with an error message, while a wrong
+                    // package or a lookup failure ends in Error. In both cases ArticleInfo stays
                     // null and the planned-destination check is skipped.
                     if (newArticleInfo == null)
                     {
                         ArticleErrorInfo.Set(() => Resources.ArticleInfoNotFound, null);
-                        ArticleOperationState = OperationState.Succeeded;
+                        ArticleOperationState = OperationState.Done;
                         return;
                     }
 
@@ -276,7 +275,7 @@ namespace lanbeVia.Transport
                     if (StoreCommissTransport.Package?.Id != newArticleInfo.PackageId)
                     {
                         ArticleErrorInfo.Set(() => Resources.AcceptedTransportWrongArticle, null);
-                        ArticleOperationState = OperationState.Invalid;
+                        ArticleOperationState = OperationState.Error;
                         return;
                     }
 
@@ -285,11 +284,11 @@ namespace lanbeVia.Transport
                 catch (Exception exc)
                 {
                     ArticleErrorInfo.Set(() => Resources.ArticleInfoErrorLoading, exc);
-                    ArticleOperationState = OperationState.Invalid;
+                    ArticleOperationState = OperationState.Error;
                     return;
                 }
 
-                ArticleOperationState = OperationState.Succeeded;
+                ArticleOperationState = OperationState.Done;
 
                 // This runs outside the inner try, so a failure in the destination check or in an
                 // automatic rebook is caught by the outer handler and reported as an article
@@ -299,7 +298,7 @@ namespace lanbeVia.Transport
             catch (Exception exc)
             {
                 ArticleErrorInfo.Set(() => Resources.ArticleInfoErrorLoading, exc);
-                ArticleOperationState = OperationState.Invalid;
+                ArticleOperationState = OperationState.Error;
             }
             finally
             {
@@ -315,7 +314,7 @@ namespace lanbeVia.Transport
         private void ResetArticleInfoItems()
         {
             ArticleErrorInfo.Reset();
-            ArticleOperationState = OperationState.NotLoaded;
+            ArticleOperationState = OperationState.WaitingForInput;
             ArticleInfo = null;
         }
 
@@ -376,10 +375,10 @@ namespace lanbeVia.Transport
             get
             {
                 // A rebook needs both the article and the destination loaded, and both lookups
-                // finished in Succeeded. An article rejected as Invalid therefore blocks the
+                // finished in Done. An article rejected as Error therefore blocks the
                 // command.
                 return IsArticleInfoLoaded !=
-                    false && ArticleOperationState == OperationState.Succeeded && Destination.IsStorePositionLoaded && Destination.StorePositionOperationState == OperationState.Succeeded;
+                    false && ArticleOperationState == OperationState.Done && Destination.IsStorePositionLoaded && Destination.StorePositionOperationState == OperationState.Done;
             }
         }
 
@@ -405,7 +404,7 @@ namespace lanbeVia.Transport
                     StoreCommissTransport?.Transport);
 
                 //bei Fehler wird direkt angeboten noch einmal zu Umbuchen.
-                if (rebookRes == RebookResult.None)
+                if (rebookRes == RebookResult.NotPossible)
                 {
                     if (
                         !AppSettings.Rebook_AskInCaseOfConflict ||

@@ -193,6 +193,14 @@ namespace lanbeVia.Transport
 
 		#endregion
 
+		#region Column styles
+
+		// The list's two text columns take their style from the page's layout type.
+		public LayoutType StyleColH1 => LayoutType;
+		public LayoutType StyleColH2 => LayoutType;
+
+		#endregion
+
 		#region IsLoadingData
 
 		public bool IsLoadingData
@@ -431,7 +439,7 @@ namespace lanbeVia.Transport
 		/// second accept.
 		/// </summary>
 		private bool CanAcceptTransport(IStoreCommissTransportDetail transport)
-			=> (transport != null && transport.OperationState != OperationState.Executing &&
+			=> (transport != null && transport.OperationState != OperationState.WaitingForResponse &&
 				(transport.IsTransportValid ? transport.Transport.State.IsLessInProgress :
 											  transport.StoreCommiss.State.IsLessInProgress));
 
@@ -442,7 +450,7 @@ namespace lanbeVia.Transport
 				ErrorInfo.Reset();
 				// Marked as executing before the first await, so CanAcceptTransport and
 				// CanSetTransportDone reject this item until the call ends.
-				transport.OperationState = OperationState.Executing;
+				transport.OperationState = OperationState.WaitingForResponse;
 				BaseCommand.InvalidateCanExecuteChanged();
 
 				if (transport.IsTransportValid)
@@ -451,14 +459,14 @@ namespace lanbeVia.Transport
 					await MobileClientService.AcceptStoreCommissAsync(transport.StoreCommiss);
 
 				// The accepted page opens only after the service call succeeds; if navigation
-				// throws, the item is marked Failed even though the accept went through.
+				// throws, the item is marked Error even though the accept went through.
 				await ParentPage.Navigation.PushAsync(new AcceptedTransportPage(transport));
-				transport.OperationState = OperationState.Succeeded;
+				transport.OperationState = OperationState.Done;
 			}
 			catch (Exception exc)
 			{
 				ErrorInfo.Set(() => Resources.TransportListErrorHandleTransport, exc);
-				transport.OperationState = OperationState.Failed;
+				transport.OperationState = OperationState.Error;
 			}
 			finally
 			{
@@ -473,7 +481,7 @@ namespace lanbeVia.Transport
 		public IAsyncCommand SetTransportDoneCommand { get; }
 
 		private bool CanSetTransportDone(IStoreCommissTransportDetail transport)
-			=> (transport != null && transport.OperationState != OperationState.Executing &&
+			=> (transport != null && transport.OperationState != OperationState.WaitingForResponse &&
 				(transport.IsTransportValid ? transport.Transport.State.IsLessDone :
 											  transport.StoreCommiss.State.IsLessDone));
 
@@ -482,7 +490,7 @@ namespace lanbeVia.Transport
 			try
 			{
 				ErrorInfo.Reset();
-				transport.OperationState = OperationState.Executing;
+				transport.OperationState = OperationState.WaitingForResponse;
 				BaseCommand.InvalidateCanExecuteChanged();
 
 				if (transport.IsTransportValid)
@@ -490,12 +498,12 @@ namespace lanbeVia.Transport
 				else
 					await MobileClientService.SetStoreCommissDoneAsync(transport.StoreCommiss);
 
-				transport.OperationState = OperationState.Succeeded;
+				transport.OperationState = OperationState.Done;
 			}
 			catch (Exception exc)
 			{
 				ErrorInfo.Set(() => Resources.TransportListErrorHandleTransport, exc);
-				transport.OperationState = OperationState.Failed;
+				transport.OperationState = OperationState.Error;
 			}
 			finally
 			{

@@ -38,7 +38,7 @@ namespace BRATEDOR.PPS.Common.Client.Communication
       EndpointAddress endpointAddress = null;
       try
       {
-        endpointAddress = IsServerNameAndPortIsValid(serverName, port) ? new EndpointAddress(EndpointAddressTool.GetEndpointAddress(CT.WASABPS_MobileClientService, serverName, port.Value)) : null;
+        endpointAddress = IsServerNameAndPortIsValid(serverName, port) ? new EndpointAddress(EndpointAddressTool.GetEndpointAddress(CT.MobileHttp, serverName, port.Value)) : null;
       }
       catch (Exception)
       { }

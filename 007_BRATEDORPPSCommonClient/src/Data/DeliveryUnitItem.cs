@@ -45,7 +45,7 @@ namespace BRATEDOR.PPS.Common.Client.Data
         /// StatusId.
         /// </summary>
         public DeliveryUnitItem(ElementV2 entity)
-            : this(2, entity.ID, entity.ID_Status, entity.IsFT, entity.PlanNr, entity.Nr, new DeliveryUnitItemState(entity.Checked ? (int)DeliveryUnitItemStateEnum.Checked : (int)DeliveryUnitItemStateEnum.Open, DeliveryUnitItemStateHandler.DefaultStateHandlerV2),
+            : this(2, entity.ID, entity.ID_Status, entity.IsFT, entity.PlanNr, entity.Nr, new DeliveryUnitItemState(entity.Checked ? (int)DeliveryUnitItemCheckState.Checked : (int)DeliveryUnitItemCheckState.Unechecked, DeliveryUnitItemStateHandler.DefaultStateHandlerV2),
                 new ArticleProductInfo(entity), entity.CurrentStorePosition != null ? new StorePosition(entity.CurrentStorePosition) : null,
                 entity.IsStack, entity.ID_Plan, entity.ID_LE, entity.Stapel)
         {
@@ -67,7 +67,7 @@ namespace BRATEDOR.PPS.Common.Client.Data
         /// 0 and 0; the key comes ready-made from the service.
         /// </summary>
         public DeliveryUnitItem(BRATEDOR.PPS.ServiceContract.Data.ElementV3 entity)
-            : this(3, entity.Id, entity.StateId, entity.IsWetcast, entity.DrawingNo, entity.Nr, new DeliveryUnitItemState(entity.Checked ? (int)DeliveryUnitItemStateEnum.Checked : (int)DeliveryUnitItemStateEnum.Open, DeliveryUnitItemStateHandler.DefaultStateHandlerV2),
+            : this(3, entity.Id, entity.StateId, entity.IsWetcast, entity.DrawingNo, entity.Nr, new DeliveryUnitItemState(entity.Checked ? (int)DeliveryUnitItemCheckState.Checked : (int)DeliveryUnitItemCheckState.Unechecked, DeliveryUnitItemStateHandler.DefaultStateHandlerV2),
                 new ArticleProductInfo(entity), entity.CurrentStorePosition != null ? new StorePosition(entity.CurrentStorePosition) : null, false, 0, 0, entity.StackId)
         {
             this.Key = entity.DeliveryUnitItemKey;
@@ -75,7 +75,7 @@ namespace BRATEDOR.PPS.Common.Client.Data
         }
 
         public DeliveryUnitItem(BRATEDOR.PPS.ServiceContract.Data.ElementV4 entity)
-            : this(4, entity.Id, entity.StateId, entity.IsWetcast, entity.DrawingNo, entity.Nr, new DeliveryUnitItemState(entity.Checked ? (int)DeliveryUnitItemStateEnum.Checked : (int)DeliveryUnitItemStateEnum.Open, DeliveryUnitItemStateHandler.DefaultStateHandlerV2),
+            : this(4, entity.Id, entity.StateId, entity.IsWetcast, entity.DrawingNo, entity.Nr, new DeliveryUnitItemState(entity.Checked ? (int)DeliveryUnitItemCheckState.Checked : (int)DeliveryUnitItemCheckState.Unechecked, DeliveryUnitItemStateHandler.DefaultStateHandlerV2),
                 new ArticleProductInfo(entity), entity.CurrentStorePosition != null ? new StorePosition(entity.CurrentStorePosition) : null, false, 0, 0, entity.StackId)
         {
             this.Key = entity.DeliveryUnitItemKey;
@@ -83,7 +83,7 @@ namespace BRATEDOR.PPS.Common.Client.Data
         }
 
         public DeliveryUnitItem(BRATEDOR.PPS.ServiceContract.Data.ElementV5 entity)
-            : this(5, entity.Id, entity.StateId, entity.IsWetcast, entity.DrawingNo, entity.Nr, new DeliveryUnitItemState(entity.Checked ? (int)DeliveryUnitItemStateEnum.Checked : (int)DeliveryUnitItemStateEnum.Open, DeliveryUnitItemStateHandler.DefaultStateHandlerV2),
+            : this(5, entity.Id, entity.StateId, entity.IsWetcast, entity.DrawingNo, entity.Nr, new DeliveryUnitItemState(entity.Checked ? (int)DeliveryUnitItemCheckState.Checked : (int)DeliveryUnitItemCheckState.Unechecked, DeliveryUnitItemStateHandler.DefaultStateHandlerV2),
                 new ArticleProductInfo(entity), entity.CurrentStorePosition != null ? new StorePosition(entity.CurrentStorePosition) : null, entity.IsStack, entity.DrawingId, entity.DrawingLe, entity.StackId)
         {
             this.Key = entity.DeliveryUnitItemKey;

@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Linq;
 using BRATEDOR.PPS.ServiceContract.Data;
 using BRATEDOR.Stockyard.Common.Data;
 using PackageV1 = BRATEDOR.PPS.ServiceContract.Data.PackageV1;
@@ -20,6 +21,40 @@ namespace BRATEDOR.PPS.Common.Client.Data
     public class PackageDetail : Package, IPackageDetail
     {
         private ObservableCollection<IPackageAssign> InnerArticles { get; } = new ObservableCollection<IPackageAssign>();
+
+        /// <summary>
+        /// Key and position id are built as in Package; each element of the record becomes one
+        /// assigned article.
+        /// </summary>
+        public PackageDetail(PackageV1 source)
+            : this(1, source.Id, $"#{source.Id}", source.Description, 0, source.Length, source.Width, source.Height, source.Weight,
+                source.Elements?.Select(e => new PackageAssign(new ArticleProductInfo(e))))
+        {
+        }
+
+        public PackageDetail(PackageV2 source)
+            : this(2, source.Id, source.Key, source.Description, source.LagerplatzId, source.Length, source.Width, source.Height, source.Weight,
+                source.Elements?.Select(e => new PackageAssign(new ArticleProductInfo(e))))
+        {
+        }
+
+        public PackageDetail(PackageV3 source)
+            : this(3, source.Id, source.Key, source.Description, source.LagerplatzId, source.Length, source.Width, source.Height, source.Weight,
+                source.Elements?.Select(e => new PackageAssign(new ArticleProductInfo(e))))
+        {
+        }
+
+        public PackageDetail(PackageV4 source)
+            : this(4, source.Id, source.Key, source.Description, source.LagerplatzId, source.Length, source.Width, source.Height, source.Weight,
+                source.Elements?.Select(e => new PackageAssign(new ArticleProductInfo(e))))
+        {
+        }
+
+        public PackageDetail(PackageV5 source)
+            : this(5, source.Id, source.Key, source.Description, source.LagerplatzId, source.Length, source.Width, source.Height, source.Weight,
+                source.Elements?.Select(e => new PackageAssign(new ArticleProductInfo(e))))
+        {
+        }
 
         private PackageDetail(int version, int id, string key, string description, int storePositionId, double length, double width, double height, double weight,
             System.Collections.Generic.IEnumerable<PackageAssign> packageAssigns)

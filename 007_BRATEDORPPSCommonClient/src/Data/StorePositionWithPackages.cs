@@ -23,6 +23,14 @@ namespace BRATEDOR.PPS.Common.Client.Data
         {
         }
 
+        /// <summary>
+        /// Level 1 delivers the position together with its packages in one record.
+        /// </summary>
+        public StorePositionWithPackages(BRATEDOR.PPS.ServiceContract.Data.Lagerplatz_ExtV1 source)
+                : this(new StorePosition(source), source.Packages?.Select(p => new Package(p)))
+        {
+        }
+
         #region ISearchItem
         /// <summary>
         /// Marks the position when any of its packages shares a mark text with the list; packages

@@ -500,14 +500,14 @@ namespace BRATEDOR.PPS.Common.Client.Services
         public MainActionByElectronicId GetMainActionByElectronicId(ElectronicId.Type type, string scancode)
         {
             if (ElectronicId.IsInternArticle(type) || // Article
-                type == ElectronicId.Type.ReceiptLabel || // ReceiptLabel
+                type == ElectronicId.Type.ExternCode || // ReceiptLabel
                 ElectronicId.IsStoragePosition(type)) // StorePosition
-                return MainActionByElectronicId.Rebook;
+                return MainActionByElectronicId.OpenRebook;
 
-            if (type == ElectronicId.Type.LDispo) // DeliveryUnit
-                return MainActionByElectronicId.DeliveryUnit;
+            if (type == ElectronicId.Type.DeliveryUnitCode) // DeliveryUnit
+                return MainActionByElectronicId.ShowDeliveryUnitDetails;
 
-            return MainActionByElectronicId.Unknown;
+            return MainActionByElectronicId.NoAction;
         }
 
         public IEnumerable<ISettingsPage> GetServerSettingsPages()
@@ -924,32 +924,32 @@ namespace BRATEDOR.PPS.Common.Client.Services
                         doAnyway,
                         storeCommiss.Id,
                         transport.Id);
-                    return RebookResult.Success;
+                    return RebookResult.Ok;
                 case 2:
                     // A direct cast throws on a different article type and does not return null.
                     // The null check below only catches a null article.
                     var productArticleV2 = (ArticleProductInfo) article;
-                    if (productArticleV2 == null) return RebookResult.Unknown;
+                    if (productArticleV2 == null) return RebookResult.NotPossible;
                     var elementRebookDtoV2 = new ElementRebookDtoV2
                     {
                         PackageId = productArticleV2.PackageId,
                         IsFt = productArticleV2.IsFt
                     };
                     await CommunicationService.RebookV2Async(elementRebookDtoV2, destination.Id, doAnyway);
-                    return RebookResult.Success;
+                    return RebookResult.Ok;
                 case 3:
                     var productArticleV3 = (ArticleProductInfo) article;
-                    if (productArticleV3 == null) return RebookResult.Unknown;
+                    if (productArticleV3 == null) return RebookResult.NotPossible;
                     var elementRebookDtoV3 = new ElementRebookDtoV3
                     {
                         PackageId = productArticleV3.PackageId,
                         IsFt = productArticleV3.IsFt
                     };
                     await CommunicationService.RebookV3Async(elementRebookDtoV3, destination.Id, doAnyway);
-                    return RebookResult.Success;
+                    return RebookResult.Ok;
                 case 4:
                     var productArticleV4 = (ArticleProductInfo) article;
-                    if (productArticleV4 == null) return RebookResult.Unknown;
+                    if (productArticleV4 == null) return RebookResult.NotPossible;
                     var elementRebookDtoV4 = new ElementRebookDtoV4
                     {
                         PackageId = productArticleV4.PackageId,
@@ -968,10 +968,10 @@ namespace BRATEDOR.PPS.Common.Client.Services
 
                     await CommunicationService.RebookV4Async(new List<ElementRebookDtoV4> {elementRebookDtoV4},
                         destination.Id, doAnyway);
-                    return RebookResult.Success;
+                    return RebookResult.Ok;
                 case 5:
                     var productArticleV5 = (ArticleProductInfo) article;
-                    if (productArticleV5 == null) return RebookResult.Unknown;
+                    if (productArticleV5 == null) return RebookResult.NotPossible;
                     var elementRebookDtoV5 = new ElementRebookDtoV5
                     {
                         PackageId = productArticleV5.PackageId,
@@ -1003,7 +1003,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                     await CommunicationService.RebookV5Async(new List<ElementRebookDtoV5> {elementRebookDtoV5},
                         destination.Id,
                         doAnyway);
-                    return RebookResult.Success;
+                    return RebookResult.Ok;
 
                 default:
                     throw new NotImplementedException();
@@ -1049,7 +1049,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                             IsFt = product.IsFt
                         });
                     await CommunicationService.RebookV2Async(elementRebookDtosV2, destination.Id, doAnyway);
-                    return RebookResult.Success;
+                    return RebookResult.Ok;
                 case 3:
                     var elementRebookDtosV3 = articleList.Cast<ArticleProductInfo>().Select(product =>
                         new ElementRebookDtoV3
@@ -1058,7 +1058,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                             IsFt = product.IsFt
                         });
                     await CommunicationService.RebookV3Async(elementRebookDtosV3, destination.Id, doAnyway);
-                    return RebookResult.Success;
+                    return RebookResult.Ok;
                 case 4:
                     var elementRebookDtosV4 = articleList.Cast<ArticleProductInfo>().Select(product =>
                     {
@@ -1082,7 +1082,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
 
                     await CommunicationService.RebookV4Async(elementRebookDtosV4, destination.Id, doAnyway);
 
-                    return RebookResult.Success;
+                    return RebookResult.Ok;
                 case 5:
                     var elementRebookDtosV5 = articleList.Cast<ArticleProductInfo>().Select(product =>
                     {
@@ -1116,7 +1116,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
 
                     await CommunicationService.RebookV5Async(elementRebookDtosV5, destination.Id, doAnyway);
 
-                    return RebookResult.Success;
+                    return RebookResult.Ok;
 
                 default:
                     throw new NotImplementedException();
@@ -1140,14 +1140,14 @@ namespace BRATEDOR.PPS.Common.Client.Services
             if (ActiveClient == PpsClient.CompFrc)
                 return new[]
                 {
-                    ElectronicId.Type.IntArticle,
-                    ElectronicId.Type.ReceiptLabel,
+                    ElectronicId.Type.ProductKey, // IntArticle
+                    ElectronicId.Type.ExternCode,
                 };
 
             return new[]
             {
-                ElectronicId.Type.IntArticle,
-                ElectronicId.Type.ExtArticle,
+                ElectronicId.Type.ProductKey, // IntArticle
+                ElectronicId.Type.ExternCode,
             };
         }
 
@@ -1156,19 +1156,19 @@ namespace BRATEDOR.PPS.Common.Client.Services
             if (ActiveClient == PpsClient.CompFrc)
                 return new[]
                 {
-                    ElectronicId.Type.StorePosition,
-                    ElectronicId.Type.CarrierStorePosition,
+                    ElectronicId.Type.StoragePositionKey,
+                    ElectronicId.Type.CarrierStoragePositionCode,
                 };
 
             return new[]
             {
-                ElectronicId.Type.StorePosition,
+                ElectronicId.Type.StoragePositionKey,
             };
         }
 
         /// <summary>
         /// Both plain and carrier store positions lead to a rebook. Every other scan type is
-        /// Unknown.
+        /// NoAction.
         /// </summary>
         public MultiRebookActionByElectronicId GetMultiRebookActionByElectronicId(ArticleListViewType parentViewType,
             ElectronicId.Type type, string scancode)
@@ -1176,9 +1176,9 @@ namespace BRATEDOR.PPS.Common.Client.Services
             if (ElectronicId.IsCarrierStoragePosition(type) ||
                 ElectronicId.IsStoragePosition(
                     type)) // Eigentlich nicht nötig, da ArticleRebookView schon nur Carrier-StorePositions erlaubt.
-                return MultiRebookActionByElectronicId.Rebook;
+                return MultiRebookActionByElectronicId.SetDestination;
 
-            return MultiRebookActionByElectronicId.Unknown;
+            return MultiRebookActionByElectronicId.NoAction;
         }
 
         /// <summary>
@@ -1573,18 +1573,18 @@ namespace BRATEDOR.PPS.Common.Client.Services
                         case DeliveryUnitListFilter.Type.DeliveryDate:
                             return new LDispoFilterV3()
                             {
-                                FilterType = DeliveryUnitFilterType.DeliveryDate,
+                                FilterType = DeliveryUnitFilterType.ViewTransportsByDate,
                                 DeliveryDate = dFilter.LoadingTime
                             };
                         case DeliveryUnitListFilter.Type.OpenDeliveries:
                             return new LDispoFilterV3()
                             {
-                                FilterType = DeliveryUnitFilterType.OpenDeliveries
+                                FilterType = DeliveryUnitFilterType.ViewOpenDeliveries
                             };
                         case DeliveryUnitListFilter.Type.LoadedDeliveries:
                             return new LDispoFilterV3()
                             {
-                                FilterType = DeliveryUnitFilterType.LoadedDeliveries
+                                FilterType = DeliveryUnitFilterType.ViewLoadedDeliveries
                             };
                     }
                     break;
@@ -1593,7 +1593,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                 case DeliveryUnitLoadsheetFilter lFilter:
                     return new LDispoFilterV3()
                     {
-                        FilterType = DeliveryUnitFilterType.Demand
+                        FilterType = DeliveryUnitFilterType.ViewAvailableLoadsheets
                     };
             }
 
@@ -1611,27 +1611,27 @@ namespace BRATEDOR.PPS.Common.Client.Services
                         case DeliveryUnitListFilter.Type.DeliveryDate:
                             return new LDispoFilterV4()
                             {
-                                FilterType = DeliveryUnitFilterTypeV4.DeliveryDate,
+                                FilterType = DeliveryUnitFilterTypeV4.ViewTransportsByDate,
                                 DeliveryDate = dFilter.LoadingTime
                             };
                         case DeliveryUnitListFilter.Type.OpenDeliveries:
                             return new LDispoFilterV4
                             {
-                                FilterType = DeliveryUnitFilterTypeV4.OpenDeliveries
+                                FilterType = DeliveryUnitFilterTypeV4.ViewOpenDeliveries
                             };
                         case DeliveryUnitListFilter.Type.LoadedDeliveries:
                             return new LDispoFilterV4
                             {
-                                FilterType = DeliveryUnitFilterTypeV4.LoadedDeliveries
+                                FilterType = DeliveryUnitFilterTypeV4.ViewLoadedDeliveries
                             };
                         case DeliveryUnitListFilter.Type.OpenHollowcoreDeliveries:
                             return new LDispoFilterV4
                             {
-                                FilterType = DeliveryUnitFilterTypeV4.OpenHollowcoreDeliveries
+                                FilterType = DeliveryUnitFilterTypeV4.ViewOpenHollowcoreDeliveries
                             };                        case DeliveryUnitListFilter.Type.OpenWetcastDeliveries:
                             return new LDispoFilterV4
                             {
-                                FilterType = DeliveryUnitFilterTypeV4.OpenWetcastDeliveries
+                                FilterType = DeliveryUnitFilterTypeV4.ViewOpenWetcastDeliveries
                             };
                     }
                     break;
@@ -1639,7 +1639,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                 case DeliveryUnitLoadsheetFilter lFilter:
                     return new LDispoFilterV4
                     {
-                        FilterType = DeliveryUnitFilterTypeV4.Demand
+                        FilterType = DeliveryUnitFilterTypeV4.ViewAvailableLoadsheets
                     };
             }
 
@@ -1655,28 +1655,28 @@ namespace BRATEDOR.PPS.Common.Client.Services
                         case DeliveryUnitListFilter.Type.DeliveryDate:
                             return new LDispoFilterV5()
                             {
-                                FilterType = DeliveryUnitFilterTypeV5.DeliveryDate,
+                                FilterType = DeliveryUnitFilterTypeV5.ViewTransportsByDate,
                                 DeliveryDate = dFilter.LoadingTime
                             };
                         case DeliveryUnitListFilter.Type.OpenDeliveries:
                             return new LDispoFilterV5
                             {
-                                FilterType = DeliveryUnitFilterTypeV5.OpenDeliveries
+                                FilterType = DeliveryUnitFilterTypeV5.ViewOpenDeliveries
                             };
                         case DeliveryUnitListFilter.Type.LoadedDeliveries:
                             return new LDispoFilterV5
                             {
-                                FilterType = DeliveryUnitFilterTypeV5.LoadedDeliveries
+                                FilterType = DeliveryUnitFilterTypeV5.ViewLoadedDeliveries
                             };
                         case DeliveryUnitListFilter.Type.OpenHollowcoreDeliveries:
                             return new LDispoFilterV5
                             {
-                                FilterType = DeliveryUnitFilterTypeV5.OpenHollowcoreDeliveries
+                                FilterType = DeliveryUnitFilterTypeV5.ViewOpenHollowcoreDeliveries
                             };                        
                         case DeliveryUnitListFilter.Type.OpenWetcastDeliveries:
                             return new LDispoFilterV5
                             {
-                                FilterType = DeliveryUnitFilterTypeV5.OpenWetcastDeliveries
+                                FilterType = DeliveryUnitFilterTypeV5.ViewOpenWetcastDeliveries
                             };
                     }
                     break;
@@ -1684,7 +1684,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                 case DeliveryUnitLoadsheetFilter lFilter:
                     return new LDispoFilterV5
                     {
-                        FilterType = DeliveryUnitFilterTypeV5.Demand
+                        FilterType = DeliveryUnitFilterTypeV5.ViewAvailableLoadsheets
                     };
             }
 
@@ -1874,26 +1874,26 @@ namespace BRATEDOR.PPS.Common.Client.Services
         {
             return new[]
             {
-                ElectronicId.Type.LDispo,
+                ElectronicId.Type.DeliveryUnitCode,
             };
         }
 
         public MainActionByElectronicId GetDeliveryUnitListActionByElectronicId(
             DeliveryUnitListViewType viewType, ElectronicId.Type type, string scancode)
         {
-            if (type != ElectronicId.Type.LDispo)
-                return MainActionByElectronicId.Unknown;
+            if (type != ElectronicId.Type.DeliveryUnitCode)
+                return MainActionByElectronicId.NoAction;
             
             switch (viewType)
             {
                 case DeliveryUnitListViewType.View:
-                    return MainActionByElectronicId.DeliveryUnit;
+                    return MainActionByElectronicId.ShowDeliveryUnitDetails;
                 case DeliveryUnitListViewType.Check:
-                    return MainActionByElectronicId.DeliveryUnitCheck;
-                case DeliveryUnitListViewType.Transport:
-                    return MainActionByElectronicId.DeliveryUnitTransport;
+                    return MainActionByElectronicId.OpenDeliveryUnitCheck;
+                case DeliveryUnitListViewType.Transports:
+                    return MainActionByElectronicId.OpenDeliveryUnitTransports;
                 default:
-                    return MainActionByElectronicId.Unknown;
+                    return MainActionByElectronicId.NoAction;
             }
         }
 
@@ -1906,7 +1906,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
 
             return new[]
             {
-                ElectronicId.Type.IntArticle
+                ElectronicId.Type.ProductKey // IntArticle
             };
         }
         
@@ -2287,7 +2287,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                 try
                 {
                     _hubConnection =
-                        new HubConnection(EndpointAddressTool.GetEndpointAddress(ConnectionType.NotificationHubRest,
+                        new HubConnection(EndpointAddressTool.GetEndpointAddress(ConnectionType.MobileHttpSignalR,
                             serverName, port.Value, false));
                     _hubProxy = _hubConnection.CreateHubProxy("NotificationHub");
                     _hubConnection.Closed += _hubConnection_Closed;
@@ -2322,7 +2322,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
         private void DisposeHubItems()
         {
             _isHubReconectActive = false;
-            NotifConnectionState = NotifConnectionState.Unknown;
+            NotifConnectionState = NotifConnectionState.Deactivated;
             if (_hubConnection != null)
             {
                 _hubConnection.Closed -= _hubConnection_Closed;
@@ -2371,14 +2371,14 @@ namespace BRATEDOR.PPS.Common.Client.Services
                 case ConnectionState.Reconnecting:
                     return NotifConnectionState.Reconnecting;
                 case ConnectionState.Disconnected:
-                    return NotifConnectionState.Closed;
+                    return NotifConnectionState.Disconnected;
             }
 
-            return NotifConnectionState.Unknown;
+            return NotifConnectionState.Deactivated;
         }
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private NotifConnectionState _notifConnectionState = NotifConnectionState.Unknown;
+        private NotifConnectionState _notifConnectionState = NotifConnectionState.Deactivated;
 
         public NotifConnectionState NotifConnectionState
         {

@@ -11,6 +11,10 @@ namespace BRATEDOR.PPS.ServiceContract.Enum
         Default,
         Telveto,
         Oblemex,
-        ZallaZa
+        ZallaZa,
+        CompFrc,
+        Mobile,
+        Freeslot,
+        MasterControl
     }
 }

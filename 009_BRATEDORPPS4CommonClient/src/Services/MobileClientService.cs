@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using BRATEDOR.Barcode.Definitions;
 using BRATEDOR.Stockyard.Common;
+using BRATEDOR.Stockyard.Common.Communication;
 using BRATEDOR.Stockyard.Common.Data;
 using BRATEDOR.Stockyard.Common.Enum;
 using BRATEDOR.Stockyard.Common.Settings;
@@ -131,7 +132,7 @@ namespace BRATEDOR.PPS4.Common.Client.Services
     /// <summary>
     /// Get-only with no initializer, so it always holds the default value of NotifConnectionState.
     /// </summary>
-    public Communication.NotifConnectionState NotifConnectionState { get; }
+    public NotifConnectionState NotifConnectionState { get; }
 
     #endregion
 
@@ -170,12 +171,12 @@ namespace BRATEDOR.PPS4.Common.Client.Services
     }
 
     /// <summary>
-    /// Every scan is rejected as InvalidScan, consistent with GetValidMainElectronicIds returning
+    /// Every scan is rejected with NoAction, consistent with GetValidMainElectronicIds returning
     /// no valid types.
     /// </summary>
     public MainActionByElectronicId GetMainActionByElectronicId(ElectronicId.Type type, string scancode)
     {
-      return MainActionByElectronicId.InvalidScan;
+      return MainActionByElectronicId.NoAction;
     }
 
     public async Task<IArticleInfo> GetArticleInfoAsync(string electronicId)
@@ -302,29 +303,29 @@ namespace BRATEDOR.PPS4.Common.Client.Services
     }
 
     /// <summary>
-    /// Always reports RebookResult.Undefined; no article is moved whatever destination, commission,
+    /// Always reports RebookResult.NotPossible; no article is moved whatever destination, commission,
     /// transport or keepCarrier value is given.
     /// </summary>
     public async Task<RebookResult> RebookAsync(IArticleInfo article, IStorePosition destination, bool doAnyway, IStoreCommiss storeCommiss, ITransport transport, bool? keepCarrier = null)
     {
-      return await Task.FromResult(RebookResult.Undefined);
+      return await Task.FromResult(RebookResult.NotPossible);
     }
 
     /// <summary>
     /// Multi-article variant; the list and rack number are ignored and the result is the same
-    /// Undefined value as the single rebook.
+    /// NotPossible value as the single rebook.
     /// </summary>
     public async Task<RebookResult> RebookAsync(IEnumerable<IArticleInfo> articleList, IStorePosition destination, bool doAnyway, string rackNumber, bool? keepCarrier = null)
     {
-      return await Task.FromResult(RebookResult.Undefined);
+      return await Task.FromResult(RebookResult.NotPossible);
     }
 
       /// <summary>
-      /// Position-to-position variant with the same Undefined result.
+      /// Position-to-position variant with the same NotPossible result.
       /// </summary>
       public async Task<RebookResult> RebookByPositionsAsync(IStorePosition source, IStorePosition destination, bool doAnyway, bool? keepCarrier = null)
     {
-      return await Task.FromResult(RebookResult.Undefined);
+      return await Task.FromResult(RebookResult.NotPossible);
     }
 
     public IEnumerable<ElectronicId.Type> GetValidArticleElectronicIdsForRebook()
@@ -342,7 +343,7 @@ namespace BRATEDOR.PPS4.Common.Client.Services
     /// </summary>
     public MultiRebookActionByElectronicId GetMultiRebookActionByElectronicId(ArticleListViewType parentViewType, ElectronicId.Type type, string scancode)
     {
-      return MultiRebookActionByElectronicId.InvalidScan;
+      return MultiRebookActionByElectronicId.NoAction;
     }
 
     public async Task<string> GetRackNumberByElectronicIdAsync(ElectronicId.Type type, string scancode)
@@ -490,12 +491,12 @@ namespace BRATEDOR.PPS4.Common.Client.Services
     }
 
     /// <summary>
-    /// Every scan is rejected as InvalidScan for every list view type.
+    /// Every scan is rejected with NoAction for every list view type.
     /// </summary>
     public MainActionByElectronicId GetDeliveryUnitListActionByElectronicId(DeliveryUnitListViewType viewType, ElectronicId.Type type,
       string scancode)
     {
-      return MainActionByElectronicId.InvalidScan;
+      return MainActionByElectronicId.NoAction;
     }
 
     #region Events

@@ -36,7 +36,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Communication
             try
             {
                 result = IsServerNameAndPortIsValid(serverName, port)
-                            ? new EndpointAddress(EndpointAddressTool.GetEndpointAddress(ConnectionType.None, serverName, port.Value))
+                            ? new EndpointAddress(EndpointAddressTool.GetEndpointAddress(ConnectionType.MobileHttp, serverName, port.Value))
                             : null;
             }
             catch (Exception)

@@ -8,8 +8,6 @@ using BRATEDOR.Stockyard.Common.Enum;
 
 using BRATEDOR.BELRAVEL.ServiceContract.Data;
 
-using BRATEDOR.BELRAVEL.Common.Client.Helper;
-
 namespace BRATEDOR.BELRAVEL.Common.Client.Data
 {
     public class StoreCommissTransportDetail : StoreCommissTransport, IStoreCommissTransportDetail

@@ -1,11 +1,10 @@
 using Microsoft.AspNet.SignalR.Client;
-using BRATEDOR.Barcode.Definitions.ElectronicId;
+using BRATEDOR.Barcode.Definitions;
 using BRATEDOR.BELRAVEL.Common.Client.Communication;
 using BRATEDOR.BELRAVEL.Common.Client.Data;
 using BRATEDOR.BELRAVEL.Common.Client.Enum;
 using BRATEDOR.BELRAVEL.Common.Client.Settings;
 using BRATEDOR.BELRAVEL.ServiceContract.Data;
-using BRATEDOR.BELRAVEL.ServiceContract.Data.Interfaces;
 using BRATEDOR.BELRAVEL.ServiceContract.Tools;
 using BRATEDOR.Stockyard.Common;
 using BRATEDOR.Stockyard.Common.Communication;
@@ -473,30 +472,30 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
                   .Union(GetValidStorePositionElectronicIdsForRebook())
                   .Union(new[]
                         {
-                           ElectronicId.Type.TransportId // TransportId
+                           ElectronicId.Type.DeliveryUnitCode // TransportId
                         });
         }
 
         /// <summary>
         /// Article, external voucher and storage position scans lead to a rebook; transport ids
-        /// open the transport detail; any other type returns None.
+        /// open the delivery unit check; any other type returns NoAction.
         /// </summary>
         public MainActionByElectronicId GetMainActionByElectronicId(ElectronicId.Type type,
                                                                      string scancode)
         {
             if (ElectronicId.IsInternArticle(type) ||
-                (type == ElectronicId.Type.ExternVouchId) ||
+                (type == ElectronicId.Type.ExternCode) ||
                 ElectronicId.IsStoragePosition(type))
             {
-                return MainActionByElectronicId.Rebook;
+                return MainActionByElectronicId.OpenRebook;
             }
-            if (type == ElectronicId.Type.TransportId)
+            if (type == ElectronicId.Type.DeliveryUnitCode)
             {
-                return MainActionByElectronicId.TransportDetail;
+                return MainActionByElectronicId.OpenDeliveryUnitCheck;
             }
 
 
-            return MainActionByElectronicId.None;
+            return MainActionByElectronicId.NoAction;
         }
         #endregion MainElectronicId
 
@@ -806,7 +805,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
             return await Task.FromResult(false);
         }
         /// <summary>
-        /// Multi-article rebook does nothing and always returns RebookResult.None.
+        /// Multi-article rebook does nothing and always returns RebookResult.NotPossible.
         /// </summary>
         public async Task<RebookResult> RebookAsync(IEnumerable<IArticleInfo> articleList,
                                                      IStorePosition destination,
@@ -814,7 +813,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
                                                      string rackNumber,
                                                      bool? keepCarrier)
         {
-            return await Task.FromResult(RebookResult.None);
+            return await Task.FromResult(RebookResult.NotPossible);
         }
 
         public async Task<RebookResult> RebookByPositionsAsync(IStorePosition source,
@@ -909,9 +908,12 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
             if (sessionId != SessionToken?.SessionId)
                 return;
 
-            // Any response other than isOk is reported as RebookResult.None, not as an error.
-            _rebookTaskCompletionSource.SetResult(isOk ? RebookResult.Ok : RebookResult.None);
+            // Cleared before completing: the awaiting rebook may resume inline and start the next
+            // one, whose source must not be cleared here afterwards.
+            var tcs = _rebookTaskCompletionSource;
             _rebookTaskCompletionSource = null;
+            // Any response other than isOk is reported as RebookResult.NotPossible, not as an error.
+            tcs.SetResult(isOk ? RebookResult.Ok : RebookResult.NotPossible);
         }
         #endregion Rebook
 
@@ -926,7 +928,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
 
         /// <summary>
         /// The parent view type does not change the result: carrier and storage positions give
-        /// Rebook, anything else None.
+        /// SetDestination, anything else NoAction.
         /// </summary>
         public MultiRebookActionByElectronicId GetMultiRebookActionByElectronicId(ArticleListViewType parentViewType,
                                                                                    ElectronicId.Type type,
@@ -938,12 +940,12 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
                     if (ElectronicId.IsCarrierStoragePosition(type) ||
                         ElectronicId.IsStoragePosition(type))
                     {
-                        return MultiRebookActionByElectronicId.Rebook;
+                        return MultiRebookActionByElectronicId.SetDestination;
                     }
                     break;
             }
 
-            return MultiRebookActionByElectronicId.None;
+            return MultiRebookActionByElectronicId.NoAction;
         }
 
         /// <summary>
@@ -1133,7 +1135,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
             => (await GetUsedFeatureLevelAsync(ServerFeature.DeliveryUnit) >= 1);
 
         /// <summary>
-        /// Main and unknown view types have no stored settings and yield null.
+        /// View and unknown view types have no stored settings and yield null.
         /// </summary>
         private BELRAVEL.Common.Client.Settings.DeliveryUnitListValues GetDeliveryUnitListSettings(DeliveryUnitListViewType viewType)
         {
@@ -1141,9 +1143,9 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
             {
                 case DeliveryUnitListViewType.Check:
                     return new BELRAVEL.Common.Client.Settings.DeliveryUnitListValues(BELRAVELSettings.DUListForCheck);
-                case DeliveryUnitListViewType.Transport:
+                case DeliveryUnitListViewType.Transports:
                     return new BELRAVEL.Common.Client.Settings.DeliveryUnitListValues(BELRAVELSettings.DUListForTransport);
-                case DeliveryUnitListViewType.Main:
+                case DeliveryUnitListViewType.View:
                 default:
                     return null;
             }
@@ -1409,7 +1411,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
         public IEnumerable<ElectronicId.Type> GetValidDeliveryUnitListElectronicIds()
             => new[]
                     {
-                        ElectronicId.Type.TransportId, // Transport
+                        ElectronicId.Type.DeliveryUnitCode, // Transport
                     }
                       .Union(GetValidArticleElectronicIdsForRebook())
                       .Union(GetValidStorePositionElectronicIdsForRebook());
@@ -1419,25 +1421,25 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
                                                                                  string scancode)
         {
             if (ElectronicId.IsInternArticle(type) ||
-                (type == ElectronicId.Type.ExternVouchId) ||
+                (type == ElectronicId.Type.ExternCode) ||
                 ElectronicId.IsStoragePosition(type))
             {
-                return MainActionByElectronicId.Rebook;
+                return MainActionByElectronicId.OpenRebook;
             }
-            if (type == ElectronicId.Type.TransportId)
+            if (type == ElectronicId.Type.DeliveryUnitCode)
             {
                 switch (viewType)
                 {
                     case DeliveryUnitListViewType.Check:
-                        return MainActionByElectronicId.TransportDetail;
-                    case DeliveryUnitListViewType.Transport:
-                        return MainActionByElectronicId.AddToTransport;
-                    case DeliveryUnitListViewType.Main:
-                        return MainActionByElectronicId.DeliveryUnitDetail;
+                        return MainActionByElectronicId.OpenDeliveryUnitCheck;
+                    case DeliveryUnitListViewType.Transports:
+                        return MainActionByElectronicId.OpenDeliveryUnitTransports;
+                    case DeliveryUnitListViewType.View:
+                        return MainActionByElectronicId.ShowDeliveryUnitDetails;
                 }
             }
 
-            return MainActionByElectronicId.None;
+            return MainActionByElectronicId.NoAction;
         }
 
         /// <summary>
@@ -1452,7 +1454,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
                 case 1:
                 case 2:
                     {
-                        await CommunicationService.CheckDeliveryUnitPositionV1Async(SessionToken, deliveryUnitItem.Id, toReset: false);
+                        await CommunicationService.CheckDeliveryUnitPositionV1Async(SessionToken, deliveryUnitItem.Id, reset: false);
                         break;
                     }
                 default:
@@ -1461,11 +1463,11 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
 
             // Update Item
             deliveryUnitItem.CurrentAmount = deliveryUnitItem.Amount;
-            deliveryUnitItem.State.OriginalValue = (int)DeliveryUnitItemState.Check;
+            deliveryUnitItem.State.OriginalValue = (int)ServiceContract.Enum.DeliveryUnitPosStateV1.Checked;
         }
 
         /// <summary>
-        /// Reset sets the current amount back to 0 and the state to Unchanged, again only after the
+        /// Reset sets the current amount back to 0 and the state to Defined, again only after the
         /// server call.
         /// </summary>
         public async Task ResetDeliveryUnitItem(IDeliveryUnitItem deliveryUnitItem)
@@ -1475,7 +1477,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
                 case 1:
                 case 2:
                     {
-                        await CommunicationService.CheckDeliveryUnitPositionV1Async(SessionToken, deliveryUnitItem.Id, toReset: true);
+                        await CommunicationService.CheckDeliveryUnitPositionV1Async(SessionToken, deliveryUnitItem.Id, reset: true);
                         break;
                     }
                 default:
@@ -1484,7 +1486,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
 
             // Update Item
             deliveryUnitItem.CurrentAmount = 0;
-            deliveryUnitItem.State.OriginalValue = (int)DeliveryUnitItemState.Unchanged;
+            deliveryUnitItem.State.OriginalValue = (int)ServiceContract.Enum.DeliveryUnitPosStateV1.Defined;
         }
 
         #endregion DeliveryUnit
@@ -1617,7 +1619,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
 
                 try
                 {
-                    _hubConnection = new HubConnection(EndpointAddressTool.GetEndpointAddress(ConnectionType.NotificationHub,
+                    _hubConnection = new HubConnection(EndpointAddressTool.GetEndpointAddress(ConnectionType.MobileHttpSignalR,
                                                                                                 serverName,
                                                                                                 port.Value,
                                                                                                 false));
@@ -1658,7 +1660,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
         private void DisposeHubItems()
         {
             _isHubReconectActive = false;
-            NotifConnectionState = NotifConnectionState.None;
+            NotifConnectionState = NotifConnectionState.Deactivated;
 
             if (_hubConnection != null)
             {
@@ -1710,7 +1712,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
                 case ConnectionState.Disconnected:
                     return NotifConnectionState.Disconnected;
                 default:
-                    return NotifConnectionState.None;
+                    return NotifConnectionState.Deactivated;
             }
         }
 

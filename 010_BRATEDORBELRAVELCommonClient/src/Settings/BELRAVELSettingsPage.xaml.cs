@@ -1,5 +1,4 @@
 using BRATEDOR.BELRAVEL.Common.Client.Converter;
-using BRATEDOR.BELRAVEL.Common.Client.LocalSettings;
 using BRATEDOR.Stockyard.Common;
 using BRATEDOR.Stockyard.Common.Settings;
 using BRATEDOR.BELRAVEL.Common.Client.Properties;
@@ -28,8 +27,8 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Settings
 		{
 			switch ( d )
 			{
-			case DeliveryUnitList.FilterType.DeliveryDate: return Resources.DeliveryUnitListFilterTypeDeliveryDate;
-			case DeliveryUnitList.FilterType.ByState: return Resources.DeliveryUnitListFilterTypeByState;
+			case DeliveryUnitList.FilterType.DeliveryDate: return Client.Properties.Resources.DeliveryUnitListFilterTypeDeliveryDate;
+			case DeliveryUnitList.FilterType.ByState: return Client.Properties.Resources.DeliveryUnitListFilterTypeByState;
 			// An unmapped filter type shows as its enum name in question marks rather than blank.
 			default: return $@"?{d}?";
 			}

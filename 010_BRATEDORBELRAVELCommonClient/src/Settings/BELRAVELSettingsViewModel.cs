@@ -30,9 +30,9 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Settings
 			ushort[] settingsStateList = settings.StateList;
             foreach (ServiceContract.Enum.DeliveryUnitStateV1 state in System.Enum.GetValues(typeof(ServiceContract.Enum.DeliveryUnitStateV1)))
             {
-                // DELETED is never offered, so saving from these items drops it from the stored
+                // Deleted is never offered, so saving from these items drops it from the stored
                 // StateList even if it was there.
-                if (state != ServiceContract.Enum.DeliveryUnitStateV1.DELETED)
+                if (state != ServiceContract.Enum.DeliveryUnitStateV1.Deleted)
                 {
 					// A state starts ticked only if its ushort value is already in the saved
 					// StateList.

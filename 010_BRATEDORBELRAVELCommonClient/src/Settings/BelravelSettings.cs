@@ -92,7 +92,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Settings
         {
             // An unset or unparseable stored string falls back to the constructor default, so a
             // renamed enum member silently reverts to that default.
-            get => Enum.TryParse( Preferences.Get( _keyType, (String)null ), out FilterType parsed ) ? parsed : _defaultType;
+            get => System.Enum.TryParse( Preferences.Get( _keyType, (String)null ), out FilterType parsed ) ? parsed : _defaultType;
             set => Preferences.Set( _keyType, $"{value}" );
         }
         public Boolean IsFiltered

@@ -40,8 +40,6 @@ namespace BRATEDOR.BELRAVEL.ServiceContract.Data
             SourceCoord = new Coord3dV1(sourceX, sourceY, sourceZ);
             DestinationPosition_Id = destPosition_Id;
             DestinationCoord = new Coord3dV1(destX, destY, destZ);
-            // TransportStateV1 has no explicit base type, so it is int-based, while the raw value
-            // here and in ChangeTransportStateV1 is a ushort.
             State = new VerEnum<TransportStateV1, ushort>(state);
             OrderNumber = orderNumber;
         }

@@ -16,6 +16,10 @@ namespace lanbeVia.Phone
 
         public static int Main(string[] args)
         {
+            // The phone's locale, as Android always has one.
+            var locale = new System.Globalization.CultureInfo(Environment.GetEnvironmentVariable("LANBEVIA_LOCALE") ?? "en-US");
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = locale;
+            System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.CurrentUICulture = locale;
             Requests.Watch();
             var loop = new MainLoop();
             SynchronizationContext.SetSynchronizationContext(loop);

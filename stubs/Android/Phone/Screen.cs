@@ -151,6 +151,14 @@ namespace lanbeVia.Phone
                 case ListView list:
                     WriteList(list, text, indent);
                     break;
+                case TableView table:
+                    foreach (var section in table.Root)
+                    {
+                        if (!string.IsNullOrEmpty(section.Title)) text.AppendLine(indent + "-- " + section.Title);
+                        foreach (var cell in section)
+                            WriteCell(cell, text, indent);
+                    }
+                    break;
                 case ContentView contentView:
                     Write(contentView.Content, text, indent);
                     break;
@@ -164,6 +172,17 @@ namespace lanbeVia.Phone
             }
         }
 
+        private void WriteCell(Cell cell, StringBuilder text, string indent)
+        {
+            switch (cell)
+            {
+                case SwitchCell switchCell: text.AppendLine($"{indent}[Switch {switchCell.Text}] {(switchCell.On ? "on" : "off")}"); break;
+                case EntryCell entryCell: text.AppendLine($"{indent}[Entry {entryCell.Label ?? entryCell.Placeholder}] {entryCell.Text}"); break;
+                case TextCell textCell: text.AppendLine($"{indent}{textCell.Text} {textCell.Detail}".TrimEnd()); break;
+                case ViewCell viewCell: Write(viewCell.View, text, indent); break;
+            }
+        }
+
         private void WriteList(ListView list, StringBuilder text, string indent)
         {
             int index = 0;
@@ -173,6 +192,7 @@ namespace lanbeVia.Phone
                 var parts = new StringBuilder();
                 if (cell is TextCell textCell) parts.Append(textCell.Text + " " + textCell.Detail);
                 else if (cell is ViewCell viewCell) Write(viewCell.View, parts, "");
+                foreach (var menu in cell.ContextActions) parts.AppendLine($"[Menu] {menu.Text}");
                 index++;
                 _rows.Add((list, index - 1, item, cell));
                 text.AppendLine($"{indent}#{_rows.Count} " + string.Join(" | ", parts.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim())));
@@ -244,6 +264,7 @@ namespace lanbeVia.Phone
                 : view is ScrollView sv ? new[] { sv.Content }
                 : view is Layout layout ? layout.Children.OfType<View>()
                 : view is ListView list ? _rows.Where(r => r.List == list).Select(r => (r.Cell as ViewCell)?.View)
+                : view is TableView table ? table.Root.SelectMany(section => section).OfType<ViewCell>().Select(c => c.View)
                 : Enumerable.Empty<View>();
             foreach (var child in children.ToList())
                 foreach (var v in Views(child)) yield return v;
@@ -278,6 +299,8 @@ namespace lanbeVia.Phone
                 var parts = what.Substring(1).Split(' ', 2);
                 if (!int.TryParse(parts[0], out int n) || n < 1 || n > _rows.Count) return "no row " + what;
                 var row = _rows[n - 1];
+                var menu = parts.Length > 1 ? row.Cell.ContextActions.FirstOrDefault(m => Has(m.Text, parts[1])) : null;
+                if (menu != null) { ((IMenuItemController)menu).Activate(); return null; }
                 if (parts.Length > 1)
                     return TapIn((row.Cell as ViewCell)?.View is View v ? Views(v) : Enumerable.Empty<View>(), parts[1]) ? null : "nothing to tap: " + what;
                 row.List.NotifyRowTapped(row.Index, row.Cell);
@@ -326,9 +349,13 @@ namespace lanbeVia.Phone
                 ?? all.FirstOrDefault(v => v.Parent is Layout layout && layout.Children.OfType<Label>().Any(l => Has(LabelText(l), name)));
         }
 
+        private IEnumerable<Cell> TableCells(Page page) => Views(page).OfType<TableView>().SelectMany(t => t.Root.SelectMany(section => section));
+
         private string Type(Page page, string rest)
         {
             var (name, value) = Split(rest);
+            var entryCell = TableCells(page).OfType<EntryCell>().FirstOrDefault(c => Has(c.Label, name) || Has(c.Placeholder, name));
+            if (entryCell != null) { entryCell.Text = value; entryCell.SendCompleted(); return null; }
             var entry = Field<Entry>(page, name, e => e.Placeholder);
             if (entry != null) { entry.Text = value; entry.SendCompleted(); return null; }
             var search = Field<SearchBar>(page, name, s => s.Placeholder);
@@ -340,24 +367,24 @@ namespace lanbeVia.Phone
 
         private string Pick(Page page, string rest)
         {
-            foreach (var picker in Views(page).OfType<Picker>())
+            foreach (var (name, item) in Splits(rest))
             {
+                var picker = Field<Picker>(page, name, p => p.Title);
+                if (picker == null) continue;
                 var items = PickerItems(picker).ToList();
-                foreach (var (name, item) in Splits(rest))
-                {
-                    if (!string.Equals(NameOf(picker), name, StringComparison.OrdinalIgnoreCase) && !Has(picker.Title, name)) continue;
-                    int index = items.FindIndex(i => string.Equals(i, item, StringComparison.OrdinalIgnoreCase));
-                    if (index < 0) index = items.FindIndex(i => Has(i, item));
-                    if (index < 0) return "no item " + item;
-                    picker.SelectedIndex = index;
-                    return null;
-                }
+                int index = items.FindIndex(i => string.Equals(i, item, StringComparison.OrdinalIgnoreCase));
+                if (index < 0) index = items.FindIndex(i => Has(i, item));
+                if (index < 0) return "no item " + item;
+                picker.SelectedIndex = index;
+                return null;
             }
             return "no picker for " + rest;
         }
 
         private string Toggle(Page page, string name)
         {
+            var switchCell = TableCells(page).OfType<SwitchCell>().FirstOrDefault(c => Has(c.Text, name));
+            if (switchCell != null) { switchCell.On = !switchCell.On; return null; }
             var toggle = Field<Switch>(page, name, s => null);
             if (toggle != null) { toggle.IsToggled = !toggle.IsToggled; return null; }
             var check = Field<CheckBox>(page, name, s => null);
