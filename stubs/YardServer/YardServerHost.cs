@@ -33,6 +33,7 @@ namespace YardServer
             builder.Logging.AddFilter("Microsoft", LogLevel.Warning);
             builder.WebHost.ConfigureKestrel(kestrel => kestrel.Listen(IPAddress.Loopback, options.Port));
 
+            builder.Services.AddSingleton(data);
             var app = builder.Build();
             var belravelHub = new SignalRHub();
 

@@ -91,7 +91,7 @@ namespace lanbeVia.Phone
                 Thread.Sleep(50);
                 if (loop.QuietFor < quiet || Requests.InFlight > 0) continue;
                 bool busy = true;
-                loop.Invoke(() => busy = _screen.EnablePages() || _screen.IsBusy, false).GetAwaiter().GetResult();
+                loop.Invoke(() => busy = _screen.EnablePages() | _screen.UpdateAppearing() || _screen.IsBusy, false).GetAwaiter().GetResult();
                 if (!busy && loop.QuietFor >= quiet) break;
             }
             string text = null;

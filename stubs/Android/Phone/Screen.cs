@@ -44,6 +44,25 @@ namespace lanbeVia.Phone
         }
 
         /// <summary>Marks each shown page as on the platform, so that its alerts are sent.</summary>
+        private List<Page> _shown = new List<Page>();
+
+        /// <summary>Sends Appearing to the pages now on screen and Disappearing to those that left it, as the platform does.</summary>
+        /// <returns>Whether the shown pages changed.</returns>
+        public bool UpdateAppearing()
+        {
+            var shown = new List<Page>();
+            for (Page page = CurrentPage; page != null; page = page.Parent as Page)
+                shown.Insert(0, page);
+            if (shown.SequenceEqual(_shown)) return false;
+            foreach (var page in _shown.Except(shown).Reverse())
+                ((IPageController)page).SendDisappearing();
+            var appearing = shown.Except(_shown).ToList();
+            _shown = shown;
+            foreach (var page in appearing)
+                ((IPageController)page).SendAppearing();
+            return true;
+        }
+
         /// <returns>Whether a page was newly enabled (its waiting alerts are then sent).</returns>
         public bool EnablePages()
         {
