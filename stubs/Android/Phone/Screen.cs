@@ -365,7 +365,15 @@ namespace lanbeVia.Phone
             var all = Views(page).OfType<T>().ToList();
             return all.FirstOrDefault(v => string.Equals(NameOf(v), name, StringComparison.OrdinalIgnoreCase))
                 ?? all.FirstOrDefault(v => Has(label(v), name))
-                ?? all.FirstOrDefault(v => v.Parent is Layout layout && layout.Children.OfType<Label>().Any(l => Has(LabelText(l), name)));
+                ?? all.FirstOrDefault(v => Has(LabelBefore(v), name));
+        }
+
+        /// <summary>The text of the label that stands last before the view among its parent's children.</summary>
+        private static string LabelBefore(View view)
+        {
+            if (!(view.Parent is Layout layout)) return null;
+            var children = layout.Children.ToList();
+            return children.Take(children.IndexOf(view)).OfType<Label>().Select(LabelText).LastOrDefault();
         }
 
         private IEnumerable<Cell> TableCells(Page page) => Views(page).OfType<TableView>().SelectMany(t => t.Root.SelectMany(section => section));
