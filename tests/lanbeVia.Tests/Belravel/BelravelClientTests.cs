@@ -17,6 +17,9 @@ using Xunit;
 
 namespace lanbeVia.Tests.Belravel
 {
+    using DeliveryUnit = BRATEDOR.BELRAVEL.Common.Client.Data.DeliveryUnit;
+    using Transport = BRATEDOR.BELRAVEL.Common.Client.Data.Transport;
+
     public class BelravelScanAndEndpointTests
     {
         private readonly MobileClientService _service = new MobileClientService();
