@@ -293,6 +293,8 @@ namespace lanbeVia.StorePosition
 
                 var storeList = await MobileClientService.GetStoreListAsync(false);
 
+                // Appearing and the end of the session validation can both load the list at once.
+                InnerStoreList.Clear();
                 foreach (var store in storeList)
                     InnerStoreList.Add(store);
 

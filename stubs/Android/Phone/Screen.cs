@@ -211,7 +211,7 @@ namespace lanbeVia.Phone
                 var parts = new StringBuilder();
                 if (cell is TextCell textCell) parts.Append(textCell.Text + " " + textCell.Detail);
                 else if (cell is ViewCell viewCell) Write(viewCell.View, parts, "");
-                foreach (var menu in cell.ContextActions) parts.AppendLine($"[Menu] {menu.Text}");
+                foreach (var menu in cell.ContextActions) parts.AppendLine($"[Menu] {menu.Text}{(menu.IsEnabled ? "" : " (disabled)")}");
                 index++;
                 _rows.Add((list, index - 1, item, cell));
                 text.AppendLine($"{indent}#{_rows.Count} " + string.Join(" | ", parts.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(s => s.Trim())));
@@ -331,7 +331,8 @@ namespace lanbeVia.Phone
                 ((IMenuItemController)toolbar).Activate();
                 return null;
             }
-            if (TapIn(Views(page), what)) return null;
+            // A button named exactly so wins over one whose text only contains it.
+            if (TapIn(Views(page).Where(v => v is Button b && string.Equals(b.Text, what, StringComparison.OrdinalIgnoreCase)), what) || TapIn(Views(page), what)) return null;
             foreach (var tabbed in Descend(Application.Current.MainPage).OfType<TabbedPage>())
             {
                 var tab = tabbed.Children.FirstOrDefault(c => Has(c.Title, what));

@@ -220,6 +220,7 @@ namespace YardServer.Belravel
             SetPositionState(position, (ushort)(reset ? DeliveryUnitPosStateV1.Defined : DeliveryUnitPosStateV1.Checked));
         }
 
+        /// <summary>Checks every item; the unit no longer waits for a manual check (ManualCheck leaves its action state).</summary>
         public void SetDeliveryUnitCheckedV2(SessionTokenV1 sessionToken, int deliveryUnit_Id)
         {
             _sessions.Validate(sessionToken);
@@ -227,6 +228,9 @@ namespace YardServer.Belravel
                                ?? throw new InvalidOperationException($"InvalidDeliveryUnitFaultV1: delivery unit {deliveryUnit_Id} not found.");
             foreach (var position in PositionsOf(deliveryUnit).Where(p => p.State.UnderlyingValue < (ushort)DeliveryUnitPosStateV1.Checked))
                 SetPositionState(position, (ushort)DeliveryUnitPosStateV1.Checked);
+            // The manual check the unit waited for is done.
+            Dto.Set(deliveryUnit, nameof(deliveryUnit.ActionState),
+                    new VerEnum<DeliveryUnitActionStateV1, ushort>((ushort)(deliveryUnit.ActionState.UnderlyingValue & ~(ushort)DeliveryUnitActionStateV1.ManualCheck)));
             Notify(n => n.DeliveryUnitAddedOrChanged(deliveryUnit.Id, false));
         }
 
