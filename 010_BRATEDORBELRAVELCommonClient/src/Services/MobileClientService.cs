@@ -1321,12 +1321,8 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
             }
         }
 
-        /// <summary>
-        /// Contract level 2 has SetDeliveryUnitCheckedV2; at level 1 the server sets the unit
-        /// checked by itself.
-        /// </summary>
         public async Task<bool> IsDeliveryUnitSetCheckedPossibleAsync()
-            => (await GetUsedFeatureLevelAsync(ServerFeature.DeliveryUnit) >= 2);
+            => await Task.FromResult(false); //Is always automatically set -> Nothing!
 
         public async Task<bool> IsDeliveryUnitSetTrailerNumberPossibleAsync()
             => await Task.FromResult(false); //Is automatically set -> Nothing!

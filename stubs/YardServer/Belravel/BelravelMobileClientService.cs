@@ -218,6 +218,10 @@ namespace YardServer.Belravel
             var position = _data.DeliveryUnitPositions.FirstOrDefault(p => p.Id == deliveryUnitPos_Id)
                            ?? throw new InvalidOperationException($"InvalidDeliveryUnitPosFaultV1: delivery unit position {deliveryUnitPos_Id} not found.");
             SetPositionState(position, (ushort)(reset ? DeliveryUnitPosStateV1.Defined : DeliveryUnitPosStateV1.Checked));
+            // The server sets the unit checked by itself once its last item is checked.
+            var deliveryUnit = _data.DeliveryUnits.FirstOrDefault(d => d.DeliveryUnitId == position.DeliveryUnitId);
+            if (!reset && deliveryUnit != null && PositionsOf(deliveryUnit).All(p => p.State.UnderlyingValue >= (ushort)DeliveryUnitPosStateV1.Checked))
+                SetChecked(deliveryUnit);
         }
 
         /// <summary>Checks every item; the unit no longer waits for a manual check (ManualCheck leaves its action state).</summary>
@@ -228,6 +232,11 @@ namespace YardServer.Belravel
                                ?? throw new InvalidOperationException($"InvalidDeliveryUnitFaultV1: delivery unit {deliveryUnit_Id} not found.");
             foreach (var position in PositionsOf(deliveryUnit).Where(p => p.State.UnderlyingValue < (ushort)DeliveryUnitPosStateV1.Checked))
                 SetPositionState(position, (ushort)DeliveryUnitPosStateV1.Checked);
+            SetChecked(deliveryUnit);
+        }
+
+        private void SetChecked(DeliveryUnitV1 deliveryUnit)
+        {
             // The manual check the unit waited for is done.
             Dto.Set(deliveryUnit, nameof(deliveryUnit.ActionState),
                     new VerEnum<DeliveryUnitActionStateV1, ushort>((ushort)(deliveryUnit.ActionState.UnderlyingValue & ~(ushort)DeliveryUnitActionStateV1.ManualCheck)));

@@ -43,11 +43,11 @@ namespace lanbeVia.Tests.Jobs.BelB
             Assert.Contains("Qty | 0 | / | 1 | pc | H1-01 | Defined", phone.Do("tap #1 Reset"));
             Assert.Equal(100, PosState(yard, 4011));
 
+            // The server sets the unit checked by itself with its last item.
             phone.Do("tap #1 Checked");
-            Assert.Contains("[Button] Set checked\n", phone.Do("tap #2 Checked").Replace("\r", ""));
-            Assert.Contains("TOAST Check DU-401: Delivery unit checked.", phone.Do("tap Set checked"));
+            phone.Do("tap #2 Checked");
             Assert.Equal(new ushort[] { 300, 300 }, new[] { PosState(yard, 4011), PosState(yard, 4012) });
-            Assert.Contains("#1 DU-401 | Prepared for loading | No action", phone.Screen);
+            Assert.Contains("#1 DU-401 | Prepared for loading | No action", phone.Do("back"));
 
             // A recheck takes back the checks.
             Assert.Equal(2, phone.Do("tap #1 Recheck").Split('\n').Count(l => l.Contains("[Button] Reset (disabled)") && l.EndsWith("Defined")));
@@ -160,9 +160,9 @@ namespace lanbeVia.Tests.Jobs.BelB
 
             phoneB.Do("back");
             phoneA.Do("scan 101~A303");
-            phoneA.Do("tap Set checked");
             Assert.Contains("#1 DU-401 | Prepared for loading | No action", Until(phoneB, "No action"));
 
+            phoneA.Do("back");
             phoneA.Do("back");
             phoneB.Do("back");
             phoneA.Do("tap Transports");
