@@ -293,6 +293,9 @@ namespace lanbeVia.StorePosition
 
                 var storeList = await MobileClientService.GetStoreListAsync(false);
 
+                // OnAppearingAsync and OnSessionValidationDoneAsync may both be loading; the last
+                // answer fills the list alone.
+                InnerStoreList.Clear();
                 foreach (var store in storeList)
                     InnerStoreList.Add(store);
 

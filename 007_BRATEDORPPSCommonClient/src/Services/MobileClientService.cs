@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.ServiceModel;
 using System.Threading.Tasks;
 using Microsoft.AspNet.SignalR.Client;
 using BRATEDOR.Barcode.Definitions;
@@ -904,8 +905,8 @@ namespace BRATEDOR.PPS.Common.Client.Services
         }
 
         /// <summary>
-        /// Single rebook. Unknown levels throw NotImplementedException, and a failed server call
-        /// throws instead of returning a failure result.
+        /// Single rebook. Unknown levels throw NotImplementedException; a rebook the server refuses
+        /// without doAnyway is NotPossible (see RebookResultAsync), any other failed call throws.
         /// </summary>
         public async Task<RebookResult> RebookAsync(IArticleInfo article, IStorePosition destination, bool doAnyway,
             IStoreCommiss storeCommiss, ITransport transport, bool? keepCarrier)
@@ -917,14 +918,13 @@ namespace BRATEDOR.PPS.Common.Client.Services
                 // Level 1 reads Id from storeCommiss and transport, so both must be non-null here.
                 // The article must be an ArticleProductInfo with a non-null PackageId.
                 case 1:
-                    await CommunicationService.RebookV1Async(
+                    return await RebookResultAsync(CommunicationService.RebookV1Async(
                         (int) article.PackageId,
                         ((ArticleProductInfo) article).IsFt,
                         destination.Id,
                         doAnyway,
                         storeCommiss.Id,
-                        transport.Id);
-                    return RebookResult.Ok;
+                        transport.Id), doAnyway);
                 case 2:
                     // A direct cast throws on a different article type and does not return null.
                     // The null check below only catches a null article.
@@ -935,8 +935,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                         PackageId = productArticleV2.PackageId,
                         IsFt = productArticleV2.IsFt
                     };
-                    await CommunicationService.RebookV2Async(elementRebookDtoV2, destination.Id, doAnyway);
-                    return RebookResult.Ok;
+                    return await RebookResultAsync(CommunicationService.RebookV2Async(elementRebookDtoV2, destination.Id, doAnyway), doAnyway);
                 case 3:
                     var productArticleV3 = (ArticleProductInfo) article;
                     if (productArticleV3 == null) return RebookResult.NotPossible;
@@ -945,8 +944,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                         PackageId = productArticleV3.PackageId,
                         IsFt = productArticleV3.IsFt
                     };
-                    await CommunicationService.RebookV3Async(elementRebookDtoV3, destination.Id, doAnyway);
-                    return RebookResult.Ok;
+                    return await RebookResultAsync(CommunicationService.RebookV3Async(elementRebookDtoV3, destination.Id, doAnyway), doAnyway);
                 case 4:
                     var productArticleV4 = (ArticleProductInfo) article;
                     if (productArticleV4 == null) return RebookResult.NotPossible;
@@ -966,9 +964,8 @@ namespace BRATEDOR.PPS.Common.Client.Services
                         };
                     }
 
-                    await CommunicationService.RebookV4Async(new List<ElementRebookDtoV4> {elementRebookDtoV4},
-                        destination.Id, doAnyway);
-                    return RebookResult.Ok;
+                    return await RebookResultAsync(CommunicationService.RebookV4Async(new List<ElementRebookDtoV4> {elementRebookDtoV4},
+                        destination.Id, doAnyway), doAnyway);
                 case 5:
                     var productArticleV5 = (ArticleProductInfo) article;
                     if (productArticleV5 == null) return RebookResult.NotPossible;
@@ -1000,13 +997,30 @@ namespace BRATEDOR.PPS.Common.Client.Services
                         };
                     }
                     
-                    await CommunicationService.RebookV5Async(new List<ElementRebookDtoV5> {elementRebookDtoV5},
+                    return await RebookResultAsync(CommunicationService.RebookV5Async(new List<ElementRebookDtoV5> {elementRebookDtoV5},
                         destination.Id,
-                        doAnyway);
-                    return RebookResult.Ok;
+                        doAnyway), doAnyway);
 
                 default:
                     throw new NotImplementedException();
+            }
+        }
+
+        /// <summary>
+        /// The contract's rebook operations return nothing: the server refuses a rebook it would
+        /// not do (a conflict) with a sender fault unless doAnyway is set. That refusal is
+        /// NotPossible, so the caller may ask and then rebook anyway; other faults throw.
+        /// </summary>
+        private static async Task<RebookResult> RebookResultAsync(Task rebook, bool doAnyway)
+        {
+            try
+            {
+                await rebook;
+                return RebookResult.Ok;
+            }
+            catch (FaultException e) when (!doAnyway && e.Code.IsSenderFault)
+            {
+                return RebookResult.NotPossible;
             }
         }
 
@@ -1048,8 +1062,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                             PackageId = product.PackageId,
                             IsFt = product.IsFt
                         });
-                    await CommunicationService.RebookV2Async(elementRebookDtosV2, destination.Id, doAnyway);
-                    return RebookResult.Ok;
+                    return await RebookResultAsync(CommunicationService.RebookV2Async(elementRebookDtosV2, destination.Id, doAnyway), doAnyway);
                 case 3:
                     var elementRebookDtosV3 = articleList.Cast<ArticleProductInfo>().Select(product =>
                         new ElementRebookDtoV3
@@ -1057,8 +1070,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                             PackageId = product.PackageId,
                             IsFt = product.IsFt
                         });
-                    await CommunicationService.RebookV3Async(elementRebookDtosV3, destination.Id, doAnyway);
-                    return RebookResult.Ok;
+                    return await RebookResultAsync(CommunicationService.RebookV3Async(elementRebookDtosV3, destination.Id, doAnyway), doAnyway);
                 case 4:
                     var elementRebookDtosV4 = articleList.Cast<ArticleProductInfo>().Select(product =>
                     {
@@ -1080,9 +1092,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                         };
                     });
 
-                    await CommunicationService.RebookV4Async(elementRebookDtosV4, destination.Id, doAnyway);
-
-                    return RebookResult.Ok;
+                    return await RebookResultAsync(CommunicationService.RebookV4Async(elementRebookDtosV4, destination.Id, doAnyway), doAnyway);
                 case 5:
                     var elementRebookDtosV5 = articleList.Cast<ArticleProductInfo>().Select(product =>
                     {
@@ -1114,9 +1124,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                         };
                     });
 
-                    await CommunicationService.RebookV5Async(elementRebookDtosV5, destination.Id, doAnyway);
-
-                    return RebookResult.Ok;
+                    return await RebookResultAsync(CommunicationService.RebookV5Async(elementRebookDtosV5, destination.Id, doAnyway), doAnyway);
 
                 default:
                     throw new NotImplementedException();

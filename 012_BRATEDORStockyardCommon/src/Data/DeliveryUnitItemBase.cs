@@ -10,7 +10,7 @@ namespace BRATEDOR.Stockyard.Common.Data
   /// <summary>
   /// CurrentAmount is the counted amount and Amount is the expected one.
   /// </summary>
-  public abstract class DeliveryUnitItemBase : IDeliveryUnitItem
+  public abstract class DeliveryUnitItemBase : IDeliveryUnitItem, INotifyPropertyChanged
   {
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private double _currentAmount;

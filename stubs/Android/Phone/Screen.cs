@@ -306,6 +306,7 @@ namespace lanbeVia.Phone
                 case "answer": return Answer(rest);
                 case "refresh": return Refresh(page);
                 case "back": return Back(page);
+                case "swipe": return Swipe(page, rest);
                 case "show": case "": return null;
                 default: return "unknown command: " + verb;
             }
@@ -342,6 +343,10 @@ namespace lanbeVia.Phone
 
         private bool TapIn(IEnumerable<View> views, string what)
         {
+            // A button whose whole text is TEXT goes before one that only contains it.
+            views = views.ToList();
+            var exact = views.OfType<Button>().FirstOrDefault(b => b.IsEnabled && string.Equals(b.Text, what, StringComparison.OrdinalIgnoreCase));
+            if (exact != null) { ((IButtonController)exact).SendClicked(); return true; }
             foreach (var view in views)
             {
                 if (view is Button button && Has(button.Text, what))
@@ -441,6 +446,18 @@ namespace lanbeVia.Phone
             var refresh = Views(page).OfType<RefreshView>().FirstOrDefault();
             if (refresh != null) { refresh.IsRefreshing = true; return null; }
             return "nothing to refresh";
+        }
+
+        /// <summary>Swipes the page LEFT or RIGHT (e.g. to the next or previous list filter).</summary>
+        private string Swipe(Page page, string direction)
+        {
+            if (!Enum.TryParse(direction, true, out SwipeDirection wanted)) return "no direction " + direction;
+            foreach (var view in Views(page))
+            {
+                var swipe = view.GestureRecognizers.OfType<SwipeGestureRecognizer>().FirstOrDefault(g => g.Direction == wanted);
+                if (swipe != null) { swipe.SendSwiped(view, wanted); return null; }
+            }
+            return "nothing to swipe";
         }
 
         private string Back(Page page)

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.ServiceModel;
 using BRATEDOR.PPS.ServiceContract.Data;
 using BRATEDOR.PPS.ServiceContract.Enum;
 using BRATEDOR.PPS.ServiceContract.Operation;
@@ -187,7 +188,7 @@ namespace YardServer.Pps
         /// <summary>
         /// Moves the packages named (by package id, by rack number, or a stack by drawing id, drawingLe
         /// and stack id) to the destination. A package with a rack number gets it on its elements.
-        /// Without doAnyway a destination the elements do not fit on is refused.
+        /// Without doAnyway a destination the elements do not fit on is refused (a sender fault).
         /// </summary>
         public void RebookElementsV5(IEnumerable<ElementRebookDtoV5> elementList, int destinationStorePosId, bool doAnyway)
         {
@@ -203,7 +204,7 @@ namespace YardServer.Pps
             {
                 var conflict = FindConflict(packages, destination);
                 if (conflict != null)
-                    throw new InvalidOperationException(conflict);
+                    throw new FaultException(conflict); // a refusal: a sender fault, which the client may force with doAnyway
             }
 
             foreach (var (dto, movedPackages) in moves)

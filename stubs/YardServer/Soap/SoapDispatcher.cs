@@ -78,6 +78,12 @@ namespace YardServer.Soap
                 }
                 context.Response.StatusCode = StatusCodes.Status200OK;
             }
+            catch (FaultException e)
+            {
+                // A fault the service means to send, as WCF sends it: its code (sender or receiver).
+                responseBody = WriteFault(e.Code.IsSenderFault ? "s:Client" : "s:Server", e.Message);
+                context.Response.StatusCode = StatusCodes.Status500InternalServerError;
+            }
             catch (SoapRequestException e)
             {
                 responseBody = WriteFault("s:Client", e.Message);
