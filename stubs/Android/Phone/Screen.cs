@@ -332,8 +332,7 @@ namespace lanbeVia.Phone
                 ((IMenuItemController)toolbar).Activate();
                 return null;
             }
-            // A button named exactly so wins over one whose text only contains it.
-            if (TapIn(Views(page).Where(v => v is Button b && string.Equals(b.Text, what, StringComparison.OrdinalIgnoreCase)), what) || TapIn(Views(page), what)) return null;
+            if (TapIn(Views(page), what)) return null;
             foreach (var tabbed in Descend(Application.Current.MainPage).OfType<TabbedPage>())
             {
                 var tab = tabbed.Children.FirstOrDefault(c => Has(c.Title, what));
