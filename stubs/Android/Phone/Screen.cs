@@ -143,6 +143,10 @@ namespace lanbeVia.Phone
                     var value = LabelText(label);
                     if (!string.IsNullOrWhiteSpace(value)) text.AppendLine(indent + value);
                     break;
+                case BoxView box when box.Color != Color.Default:
+                    // A coloured box, e.g. a state lamp, by its colour's name.
+                    text.AppendLine($"{indent}[Box {ColorName(box.Color)}]");
+                    break;
                 case Button button:
                     text.AppendLine($"{indent}[Button] {button.Text}{(button.IsEnabled ? "" : " (disabled)")}");
                     break;
@@ -205,8 +209,16 @@ namespace lanbeVia.Phone
         private void WriteList(ListView list, StringBuilder text, string indent)
         {
             int index = 0;
+            var groups = list.IsGroupingEnabled && list.GroupHeaderTemplate != null && list.ItemsSource != null ? list.ItemsSource.Cast<object>().ToList() : new List<object>();
             foreach (var item in Items(list))
             {
+                var group = groups.FirstOrDefault(g => g is IEnumerable e && e.Cast<object>().FirstOrDefault() == item);
+                if (group != null && CellFor(list, group, list.GroupHeaderTemplate) is ViewCell header)
+                {
+                    var headerText = new StringBuilder();
+                    Write(header.View, headerText, "");
+                    text.AppendLine(indent + "-- " + string.Join(" | ", headerText.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim())));
+                }
                 var cell = CellFor(list, item);
                 var parts = new StringBuilder();
                 if (cell is TextCell textCell) parts.Append(textCell.Text + " " + textCell.Detail);
@@ -225,16 +237,20 @@ namespace lanbeVia.Phone
             return list.ItemsSource.Cast<object>().SelectMany(group => (group as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>()).ToList();
         }
 
-        private Cell CellFor(ListView list, object item)
+        private Cell CellFor(ListView list, object item, DataTemplate template = null)
         {
             if (_cells.TryGetValue((list, item), out var cell)) return cell;
-            var template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
+            template = template ?? (list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate);
             cell = template?.CreateContent() as Cell ?? new TextCell { Text = item?.ToString() };
             cell.BindingContext = item;
             cell.Parent = list;
             _cells[(list, item)] = cell;
             return cell;
         }
+
+        /// <summary>A colour by its Xamarin.Forms name where it has one, else as #AARRGGBB.</summary>
+        private static string ColorName(Color color) => typeof(Color).GetFields(BindingFlags.Public | BindingFlags.Static)
+            .FirstOrDefault(f => f.FieldType == typeof(Color) && (Color)f.GetValue(null) == color)?.Name ?? color.ToHex();
 
         private static string LabelText(Label label)
         {
@@ -252,7 +268,11 @@ namespace lanbeVia.Phone
         {
             if (item == null) return "";
             if (picker.ItemDisplayBinding is Binding binding && !string.IsNullOrEmpty(binding.Path))
-                return item.GetType().GetProperty(binding.Path)?.GetValue(item)?.ToString();
+            {
+                var value = binding.Path == "." ? item : item.GetType().GetProperty(binding.Path)?.GetValue(item);
+                if (binding.Converter != null) value = binding.Converter.Convert(value, typeof(string), binding.ConverterParameter, System.Globalization.CultureInfo.CurrentUICulture);
+                return value?.ToString();
+            }
             return item.ToString();
         }
 
@@ -348,6 +368,13 @@ namespace lanbeVia.Phone
                 {
                     if (!button.IsEnabled) continue;
                     ((IButtonController)button).SendClicked();
+                    return true;
+                }
+                if (view is ImageButton imageButton && string.Equals(NameOf(imageButton), what, StringComparison.OrdinalIgnoreCase))
+                {
+                    // An image button has no text: it is tapped by its x:Name.
+                    if (!imageButton.IsEnabled) continue;
+                    ((IButtonController)imageButton).SendClicked();
                     return true;
                 }
                 var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();

@@ -16,9 +16,12 @@ namespace lanbeVia.Tests.Jobs
     {
         private readonly WebApplication _app;
 
-        public Yard(string dataFile)
+        /// <param name="sessionTimeout">how long a session lasts without calls (the server's --session-timeout); default 30 minutes</param>
+        public Yard(string dataFile, TimeSpan? sessionTimeout = null)
         {
-            _app = YardServerHost.Build(new YardServerOptions { Port = 0, DataFile = Path.Combine(AppContext.BaseDirectory, "Jobs", "Data", dataFile) });
+            var options = new YardServerOptions { Port = 0, DataFile = Path.Combine(AppContext.BaseDirectory, "Jobs", "Data", dataFile) };
+            if (sessionTimeout != null) options.SessionTimeout = sessionTimeout.Value;
+            _app = YardServerHost.Build(options);
             _app.StartAsync().GetAwaiter().GetResult();
             Port = new Uri(YardServerHost.GetAddress(_app)).Port;
         }
