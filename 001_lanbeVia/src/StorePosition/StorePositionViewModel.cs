@@ -293,6 +293,9 @@ namespace lanbeVia.StorePosition
 
                 var storeList = await MobileClientService.GetStoreListAsync(false);
 
+                // A load started by OnAppearingAsync and one by OnSessionValidationDoneAsync may
+                // both have awaited here; only the last one fills the list.
+                InnerStoreList.Clear();
                 foreach (var store in storeList)
                     InnerStoreList.Add(store);
 

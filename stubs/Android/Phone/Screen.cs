@@ -159,7 +159,7 @@ namespace lanbeVia.Phone
                     text.AppendLine($"{indent}[Switch {NameOf(toggle)}] {(toggle.IsToggled ? "on" : "off")}");
                     break;
                 case CheckBox check:
-                    text.AppendLine($"{indent}[Check {NameOf(check)}] {(check.IsChecked ? "on" : "off")}");
+                    text.AppendLine($"{indent}[Check {NameOf(check)}] {(check.IsChecked ? "on" : "off")}{(check.IsEnabled ? "" : " (disabled)")}");
                     break;
                 case Picker picker:
                     text.AppendLine($"{indent}[Picker {picker.Title ?? NameOf(picker)}] {ItemText(picker, picker.SelectedItem)} ({string.Join(" | ", PickerItems(picker))})");
@@ -169,6 +169,14 @@ namespace lanbeVia.Phone
                     break;
                 case ListView list:
                     WriteList(list, text, indent);
+                    break;
+                case ItemsView items:
+                    foreach (var itemView in ItemViews(items))
+                    {
+                        var parts = new StringBuilder();
+                        Write(itemView, parts, "");
+                        text.AppendLine(indent + string.Join(" | ", parts.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim())));
+                    }
                     break;
                 case TableView table:
                     foreach (var section in table.Root)
@@ -205,8 +213,16 @@ namespace lanbeVia.Phone
         private void WriteList(ListView list, StringBuilder text, string indent)
         {
             int index = 0;
+            var groups = list.IsGroupingEnabled && list.GroupHeaderTemplate != null && list.ItemsSource != null ? list.ItemsSource.Cast<object>().ToList() : new List<object>();
             foreach (var item in Items(list))
             {
+                var group = groups.FirstOrDefault(g => g is IEnumerable e && e.Cast<object>().FirstOrDefault() == item);
+                if (group != null && CellFor(list, group, list.GroupHeaderTemplate) is ViewCell header)
+                {
+                    var headerText = new StringBuilder();
+                    Write(header.View, headerText, "");
+                    text.AppendLine(indent + "-- " + string.Join(" | ", headerText.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim())));
+                }
                 var cell = CellFor(list, item);
                 var parts = new StringBuilder();
                 if (cell is TextCell textCell) parts.Append(textCell.Text + " " + textCell.Detail);
@@ -225,15 +241,34 @@ namespace lanbeVia.Phone
             return list.ItemsSource.Cast<object>().SelectMany(group => (group as IEnumerable)?.Cast<object>() ?? Enumerable.Empty<object>()).ToList();
         }
 
-        private Cell CellFor(ListView list, object item)
+        private Cell CellFor(ListView list, object item, DataTemplate template = null)
         {
             if (_cells.TryGetValue((list, item), out var cell)) return cell;
-            var template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
+            template = template ?? (list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate);
             cell = template?.CreateContent() as Cell ?? new TextCell { Text = item?.ToString() };
             cell.BindingContext = item;
             cell.Parent = list;
             _cells[(list, item)] = cell;
             return cell;
+        }
+
+        private readonly Dictionary<(ItemsView, object), View> _itemViews = new Dictionary<(ItemsView, object), View>();
+
+        /// <summary>The views a CollectionView shows for its items, made from its item template.</summary>
+        private IEnumerable<View> ItemViews(ItemsView items)
+        {
+            foreach (var item in items.ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>())
+            {
+                if (!_itemViews.TryGetValue((items, item), out var view))
+                {
+                    var template = items.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, items) : items.ItemTemplate;
+                    view = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
+                    view.BindingContext = item;
+                    view.Parent = items;
+                    _itemViews[(items, item)] = view;
+                }
+                yield return view;
+            }
         }
 
         private static string LabelText(Label label)
@@ -252,7 +287,11 @@ namespace lanbeVia.Phone
         {
             if (item == null) return "";
             if (picker.ItemDisplayBinding is Binding binding && !string.IsNullOrEmpty(binding.Path))
-                return item.GetType().GetProperty(binding.Path)?.GetValue(item)?.ToString();
+            {
+                var value = binding.Path == "." ? item : item.GetType().GetProperty(binding.Path)?.GetValue(item);
+                if (binding.Converter != null) value = binding.Converter.Convert(value, typeof(string), binding.ConverterParameter, System.Globalization.CultureInfo.CurrentUICulture);
+                return value?.ToString();
+            }
             return item.ToString();
         }
 
@@ -283,6 +322,7 @@ namespace lanbeVia.Phone
                 : view is ScrollView sv ? new[] { sv.Content }
                 : view is Layout layout ? layout.Children.OfType<View>()
                 : view is ListView list ? _rows.Where(r => r.List == list).Select(r => (r.Cell as ViewCell)?.View)
+                : view is ItemsView items ? ItemViews(items)
                 : view is TableView table ? table.Root.SelectMany(section => section).OfType<ViewCell>().Select(c => c.View)
                 : Enumerable.Empty<View>();
             foreach (var child in children.ToList())
@@ -401,11 +441,11 @@ namespace lanbeVia.Phone
                 var items = PickerItems(picker).ToList();
                 int index = items.FindIndex(i => string.Equals(i, item, StringComparison.OrdinalIgnoreCase));
                 if (index < 0) index = items.FindIndex(i => Has(i, item));
-                if (index < 0) return "no item " + item;
+                if (index < 0) continue;
                 picker.SelectedIndex = index;
                 return null;
             }
-            return "no picker for " + rest;
+            return "no picker and item for " + rest;
         }
 
         private string Toggle(Page page, string name)
@@ -414,8 +454,9 @@ namespace lanbeVia.Phone
             if (switchCell != null) { switchCell.On = !switchCell.On; return null; }
             var toggle = Field<Switch>(page, name, s => null);
             if (toggle != null) { toggle.IsToggled = !toggle.IsToggled; return null; }
-            var check = Field<CheckBox>(page, name, s => null);
-            if (check != null) { check.IsChecked = !check.IsChecked; return null; }
+            var check = Field<CheckBox>(page, name, s => null)
+                ?? Views(page).OfType<CheckBox>().FirstOrDefault(c => c.Parent is Layout l && l.Children.OfType<Label>().Any(b => Has(LabelText(b), name)));
+            if (check != null) { if (!check.IsEnabled) return "disabled: " + name; check.IsChecked = !check.IsChecked; return null; }
             return "no switch " + name;
         }
 

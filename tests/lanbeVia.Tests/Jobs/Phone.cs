@@ -16,9 +16,10 @@ namespace lanbeVia.Tests.Jobs
     {
         private readonly WebApplication _app;
 
-        public Yard(string dataFile)
+        /// <param name="sessionTimeout">how long a session lasts without calls (the server's --session-timeout); 30 minutes if not given</param>
+        public Yard(string dataFile, TimeSpan? sessionTimeout = null)
         {
-            _app = YardServerHost.Build(new YardServerOptions { Port = 0, DataFile = Path.Combine(AppContext.BaseDirectory, "Jobs", "Data", dataFile) });
+            _app = YardServerHost.Build(new YardServerOptions { Port = 0, DataFile = Path.Combine(AppContext.BaseDirectory, "Jobs", "Data", dataFile), SessionTimeout = sessionTimeout ?? TimeSpan.FromMinutes(30) });
             _app.StartAsync().GetAwaiter().GetResult();
             Port = new Uri(YardServerHost.GetAddress(_app)).Port;
         }
