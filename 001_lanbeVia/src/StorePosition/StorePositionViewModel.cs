@@ -293,8 +293,7 @@ namespace lanbeVia.StorePosition
 
                 var storeList = await MobileClientService.GetStoreListAsync(false);
 
-                // A load started by OnAppearingAsync and one by OnSessionValidationDoneAsync may
-                // both have awaited here; only the last one fills the list.
+                // Appearing and the end of the session validation can both load the list at once.
                 InnerStoreList.Clear();
                 foreach (var store in storeList)
                     InnerStoreList.Add(store);
