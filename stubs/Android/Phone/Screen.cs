@@ -163,7 +163,7 @@ namespace lanbeVia.Phone
                     text.AppendLine($"{indent}[Switch {NameOf(toggle)}] {(toggle.IsToggled ? "on" : "off")}");
                     break;
                 case CheckBox check:
-                    text.AppendLine($"{indent}[Check {NameOf(check)}] {(check.IsChecked ? "on" : "off")}");
+                    text.AppendLine($"{indent}[Check {NameOf(check)}] {(check.IsChecked ? "on" : "off")}{(check.IsEnabled ? "" : " (disabled)")}");
                     break;
                 case Picker picker:
                     text.AppendLine($"{indent}[Picker {picker.Title ?? NameOf(picker)}] {ItemText(picker, picker.SelectedItem)} ({string.Join(" | ", PickerItems(picker))})");
@@ -173,6 +173,14 @@ namespace lanbeVia.Phone
                     break;
                 case ListView list:
                     WriteList(list, text, indent);
+                    break;
+                case ItemsView items:
+                    foreach (var itemView in ItemViews(items))
+                    {
+                        var parts = new StringBuilder();
+                        Write(itemView, parts, "");
+                        text.AppendLine(indent + string.Join(" | ", parts.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Trim())));
+                    }
                     break;
                 case TableView table:
                     foreach (var section in table.Root)
@@ -252,6 +260,25 @@ namespace lanbeVia.Phone
         private static string ColorName(Color color) => typeof(Color).GetFields(BindingFlags.Public | BindingFlags.Static)
             .FirstOrDefault(f => f.FieldType == typeof(Color) && (Color)f.GetValue(null) == color)?.Name ?? color.ToHex();
 
+        private readonly Dictionary<(ItemsView, object), View> _itemViews = new Dictionary<(ItemsView, object), View>();
+
+        /// <summary>The views a CollectionView shows for its items, made from its item template.</summary>
+        private IEnumerable<View> ItemViews(ItemsView items)
+        {
+            foreach (var item in items.ItemsSource?.Cast<object>() ?? Enumerable.Empty<object>())
+            {
+                if (!_itemViews.TryGetValue((items, item), out var view))
+                {
+                    var template = items.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, items) : items.ItemTemplate;
+                    view = template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
+                    view.BindingContext = item;
+                    view.Parent = items;
+                    _itemViews[(items, item)] = view;
+                }
+                yield return view;
+            }
+        }
+
         private static string LabelText(Label label)
         {
             if (label.FormattedText != null) return string.Concat(label.FormattedText.Spans.Select(s => s.Text));
@@ -303,6 +330,7 @@ namespace lanbeVia.Phone
                 : view is ScrollView sv ? new[] { sv.Content }
                 : view is Layout layout ? layout.Children.OfType<View>()
                 : view is ListView list ? _rows.Where(r => r.List == list).Select(r => (r.Cell as ViewCell)?.View)
+                : view is ItemsView items ? ItemViews(items)
                 : view is TableView table ? table.Root.SelectMany(section => section).OfType<ViewCell>().Select(c => c.View)
                 : Enumerable.Empty<View>();
             foreach (var child in children.ToList())
@@ -433,11 +461,11 @@ namespace lanbeVia.Phone
                 var items = PickerItems(picker).ToList();
                 int index = items.FindIndex(i => string.Equals(i, item, StringComparison.OrdinalIgnoreCase));
                 if (index < 0) index = items.FindIndex(i => Has(i, item));
-                if (index < 0) return "no item " + item;
+                if (index < 0) continue;
                 picker.SelectedIndex = index;
                 return null;
             }
-            return "no picker for " + rest;
+            return "no picker and item for " + rest;
         }
 
         private string Toggle(Page page, string name)
@@ -446,8 +474,9 @@ namespace lanbeVia.Phone
             if (switchCell != null) { switchCell.On = !switchCell.On; return null; }
             var toggle = Field<Switch>(page, name, s => null);
             if (toggle != null) { toggle.IsToggled = !toggle.IsToggled; return null; }
-            var check = Field<CheckBox>(page, name, s => null);
-            if (check != null) { check.IsChecked = !check.IsChecked; return null; }
+            var check = Field<CheckBox>(page, name, s => null)
+                ?? Views(page).OfType<CheckBox>().FirstOrDefault(c => c.Parent is Layout l && l.Children.OfType<Label>().Any(b => Has(LabelText(b), name)));
+            if (check != null) { if (!check.IsEnabled) return "disabled: " + name; check.IsChecked = !check.IsChecked; return null; }
             return "no switch " + name;
         }
 
