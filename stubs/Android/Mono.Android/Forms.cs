@@ -61,7 +61,8 @@ namespace Xamarin.Forms.Platform.Android
         /// <summary>Runs the action on the main thread; a probe (counts false) leaves the loop's quiet time as it is.</summary>
         public Task Invoke(Action action, bool counts = true)
         {
-            var done = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
+            // A probe's waiter is woken on the main thread itself, so that it gives the thread pool no work either.
+            var done = new TaskCompletionSource<bool>(counts ? TaskCreationOptions.RunContinuationsAsynchronously : TaskCreationOptions.None);
             Enqueue(() => { try { action(); done.SetResult(true); } catch (Exception e) { done.SetException(e); } }, counts);
             return done.Task;
         }

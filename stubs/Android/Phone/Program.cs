@@ -86,10 +86,14 @@ namespace lanbeVia.Phone
         {
             int quiet = int.TryParse(Environment.GetEnvironmentVariable("LANBEVIA_PHONE_QUIET_MS"), out int q) ? q : 500;
             var deadline = DateTime.UtcNow.AddSeconds(30);
+            // Work the app does off the main thread (a call being prepared, its answer read) counts too.
+            long poolWork = -1, poolQuietSince = Environment.TickCount64;
             while (DateTime.UtcNow < deadline)
             {
                 Thread.Sleep(50);
-                if (loop.QuietFor < quiet || Requests.InFlight > 0) continue;
+                long work = ThreadPool.CompletedWorkItemCount + ThreadPool.PendingWorkItemCount;
+                if (work != poolWork) { poolWork = work; poolQuietSince = Environment.TickCount64; }
+                if (loop.QuietFor < quiet || Environment.TickCount64 - poolQuietSince < quiet || Requests.InFlight > 0) continue;
                 bool busy = true;
                 loop.Invoke(() => busy = _screen.EnablePages() | _screen.UpdateAppearing() || _screen.IsBusy, false).GetAwaiter().GetResult();
                 if (!busy && loop.QuietFor >= quiet) break;
