@@ -79,6 +79,14 @@ namespace lanbeVia.Tests.Jobs
             ["firstStart"] = false, ["server_type"] = "BELRAVEL", ["belravel_servername"] = "127.0.0.1", ["belravel_serverport"] = port,
         };
 
+        /// <summary>Logs in through the login page; returns the page shown after it.</summary>
+        public string LogIn(string user, string password)
+        {
+            Do("tap Log in");
+            Do("type User " + user);
+            return Do("type Password " + password);
+        }
+
         /// <summary>Sends one command and returns the page the phone then shows.</summary>
         public string Do(string command)
         {

@@ -14,9 +14,7 @@ namespace lanbeVia.Tests.Jobs.BelB
         private static Phone LoggedIn(Yard yard)
         {
             var phone = new Phone(Phone.Belravel(yard.Port), "Newland", "MT90");
-            phone.Do("tap Log in");
-            phone.Do("type User mueller");
-            Assert.Contains("mueller - Log out", phone.Do("type Password 1234"));
+            Assert.Contains("mueller - Log out", phone.LogIn("mueller", "1234"));
             return phone;
         }
 

@@ -14,9 +14,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
         private static Phone LoggedIn(Yard yard, string manufacturer = "Generic", string model = "Phone")
         {
             var phone = new Phone(Phone.Pps1(yard.Port), manufacturer, model);
-            phone.Do("tap Log in");
-            phone.Do("type User Meier");
-            Assert.Contains("Meier - Log out", phone.Do("type Password 1234"));
+            Assert.Contains("Meier - Log out", phone.LogIn("Meier", "1234"));
             return phone;
         }
 

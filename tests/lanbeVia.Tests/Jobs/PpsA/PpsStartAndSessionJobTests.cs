@@ -14,13 +14,6 @@ namespace lanbeVia.Tests.Jobs.PpsA
     [Collection("PpsA")]
     public class PpsStartAndSessionJobTests
     {
-        private static string LogIn(Phone phone)
-        {
-            phone.Do("tap Log in");
-            phone.Do("type User Meier");
-            return phone.Do("type Password 1234");
-        }
-
         [Fact]
         public void Start_ShowsTheMainPageAndTapSettingsOpensSettings()
         {
@@ -40,7 +33,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
         {
             using var yard = new Yard("pps-a.json");
             using var phone = new Phone(Phone.Pps1(yard.Port), manufacturer, model);
-            LogIn(phone);
+            phone.LogIn("Meier", "1234");
 
             var screen = phone.Do("scan 108~500");
             Assert.StartsWith("== Delivery unit details", screen);
@@ -62,7 +55,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
             {
                 using var yard = new Yard("pps-a.json");
                 using var phone = new Phone(Phone.Pps1(yard.Port));
-                LogIn(phone);
+                phone.LogIn("Meier", "1234");
 
                 phone.Do("camera " + image);
                 var screen = phone.Do("tap _butScan");
@@ -80,7 +73,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
         {
             using var yard = new Yard("pps-a.json");
             using var phone = new Phone(Phone.Pps1(yard.Port), "Newland", "MT90");
-            LogIn(phone);
+            phone.LogIn("Meier", "1234");
 
             var screen = phone.Do("scan 102~PK101");
             Assert.StartsWith("== obreRia Stockyard Mobile", screen);
@@ -93,7 +86,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
             using var yard = new Yard("pps-a.json");
             using var phone = new Phone(Phone.Pps1(yard.Port));
 
-            Assert.Contains("[Button] Meier - Log out", LogIn(phone));
+            Assert.Contains("[Button] Meier - Log out", phone.LogIn("Meier", "1234"));
             // The session is kept: the page's session check (KeepSessionAliveV1) lets it open without a login.
             Assert.StartsWith("== Store overview", phone.Do("tap Store overview"));
             phone.Do("back");
@@ -108,7 +101,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
         {
             using var yard = new Yard("pps-a.json", TimeSpan.FromSeconds(1));
             using var phone = new Phone(Phone.Pps1(yard.Port));
-            LogIn(phone);
+            phone.LogIn("Meier", "1234");
             Thread.Sleep(1500);
 
             var screen = phone.Do("tap Store overview");

@@ -14,9 +14,7 @@ namespace lanbeVia.Tests.Jobs.PpsB
         private static Phone LoggedIn(Yard yard)
         {
             var phone = new Phone(Phone.Pps1(yard.Port), "Newland", "MT90");
-            phone.Do("tap Log in");
-            phone.Do("type User Meier");
-            phone.Do("type Password 1234");
+            phone.LogIn("Meier", "1234");
             return phone;
         }
 
