@@ -118,7 +118,7 @@ namespace BRATEDOR.Common.Globalization.Units
 		/// <summary>
 		/// Inches are recomputed from FeetDecimal, not taken from InchPartFractions, and shown
 		/// rounded to whole inches only when at least 0.5; negative remainders are never shown once
-		/// feet is non-zero.
+		/// feet is non-zero. An inch part that rounds to 12 is carried into the feet.
 		/// </summary>
 		public string ToNoFractionString(TractionalUnitType unitType,
 				bool useHyphen,
@@ -126,16 +126,22 @@ namespace BRATEDOR.Common.Globalization.Units
 			{
 			StringBuilder result = new StringBuilder();
 			var inchPartInInch = (FeetDecimal - Feet) * 12;
-			var fetIsDisplayed = inchPartInInch >= 0.5;
-			if (Feet != 0)
+			var feet = Feet;
+			if (System.Math.Abs(inchPartInInch) >= 11.5)
 				{
-				result.Append($"{Feet}{GetFeetUtitString(unitType)}");
+				feet += System.Math.Sign(inchPartInInch);
+				inchPartInInch -= System.Math.Sign(inchPartInInch) * 12;
+				}
+			var fetIsDisplayed = inchPartInInch >= 0.5;
+			if (feet != 0)
+				{
+				result.Append($"{feet}{GetFeetUtitString(unitType)}");
 
 				if (fetIsDisplayed)
 					result.Append(useHyphen ? "-" : " ");
 				}
 
-			if (fetIsDisplayed || Feet == 0)
+			if (fetIsDisplayed || feet == 0)
 				result.Append($"{inchPartInInch:0}{GetInchUtitString(unitType)}");
 
 			return result.ToString();

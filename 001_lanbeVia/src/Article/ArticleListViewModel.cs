@@ -895,6 +895,10 @@ namespace lanbeVia.Article
             finally
             {
                 NotifyPropertyChanged(nameof(IsSearchActive));
+
+                // SelectionParent may now point at another list, with another selection.
+                AllSelected = SelectionParent.AllSelected;
+                NotifyPropertyChanged(nameof(SelectedItemsCount));
             }
         }
 

@@ -127,8 +127,8 @@ namespace lanbeVia.DeliveryUnit
          finally
          {
             IsLoadingData = false;
-            // Set in finally so later appearances reload the items even after a failed or empty
-            // load.
+            // Set in finally so later appearances reload the items even after a failed load of
+            // them; without a unit OnAppearing loads nothing.
             _isInitialized = true;
          }
       }
@@ -148,8 +148,8 @@ namespace lanbeVia.DeliveryUnit
          }
 
          // Items are reloaded on every return to the page, since pages opened from here can change
-         // their state; the first appearance before initialization is skipped.
-         if (_isInitialized)
+         // their state; the first appearance before initialization, and a unit not found, are skipped.
+         if (_isInitialized && DeliveryUnit != null)
             await InitializeDeliveryUnitItemsAsync();
 
          // Subscribed while visible and removed in OnDisappearing, so updates are handled only

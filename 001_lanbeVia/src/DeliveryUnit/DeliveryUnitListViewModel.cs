@@ -364,6 +364,8 @@ namespace lanbeVia.DeliveryUnit
             await InitializeAsync();
         }
 
+        private int _loadCount;
+
         private async Task InitializeAsync()
         {
             try
@@ -377,9 +379,15 @@ namespace lanbeVia.DeliveryUnit
                 // error shown, rather than showing stale units.
                 InnerDeliveryUnits.Clear();
                 IsLoadingData = true;
+                // Loads can overlap (OnAppearing and a new SelectedFilter); only the one that asked
+                // the service last fills the list.
+                int load = ++_loadCount;
                 // A selected sub-filter takes precedence over the main filter. The same precedence
                 // is used when deciding whether changed units still belong in the list.
-                foreach (var du in await MobileClientService.GetDeliveryUnitListAsync(SelectedFilter ?? Filter))
+                var deliveryUnits = await MobileClientService.GetDeliveryUnitListAsync(SelectedFilter ?? Filter);
+                if (load != _loadCount)
+                    return;
+                foreach (var du in deliveryUnits)
                 {
                     InnerDeliveryUnits.Add(du);
                 }

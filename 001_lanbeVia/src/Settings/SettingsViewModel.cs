@@ -57,7 +57,7 @@ public class SettingsViewModel : BaseViewModel
 
     /// <summary>
     /// Must run before the page relies on ParentPage; server-specific pages for the current server
-    /// type are added here once.
+    /// type are added here once, and the saved address is checked once.
     /// </summary>
     public void Initialize(ISettingsViewModelPage parentPage, bool allowChangeServerType)
     {
@@ -65,6 +65,12 @@ public class SettingsViewModel : BaseViewModel
         AllowChangeServerType = allowChangeServerType;
 
         ParentPage?.AddServerSpecifigPages(MobileClientService.GetServerSettingsPages());
+
+        // The stored language is shown as chosen; the field is set so the culture is not set again.
+        _languageInfo = Languages.FirstOrDefault(l => InternationalTool.GetShortLanguageCode(l.Language) == AppSettings.Language);
+        NotifyPropertyChanged(nameof(Language));
+
+        CheckServerConnectionState(true);
     }
 
     public ISettingsViewModelPage ParentPage { get; private set; }

@@ -420,6 +420,11 @@ namespace lanbeVia.Transport
                             StoreCommissTransport?.StoreCommiss,
                             StoreCommissTransport?.Transport);
                     }
+                    else
+                    {
+                        // Declined: nothing moved, so the page stays open for another destination.
+                        return;
+                    }
                 }
 
                 // The article and destination are reset before the page closes, so a reused view

@@ -18,6 +18,7 @@ namespace lanbeVia.Tests.Libraries
         [InlineData(LengthValueFormat.MilliMeter, 2.5, "2500 mm")]
         [InlineData(LengthValueFormat.ImperialDecimalFoot, 1.0, "3.281 ft")]
         [InlineData(LengthValueFormat.ImperialFraction, 1.0, "3'-3³⁄₈\"")]
+        [InlineData(LengthValueFormat.ImperialNoFraction, 0.91, "3'")]   // 2' 11.83" rounds to 3'
         public void LengthIsFormattedInTheChosenFormat(LengthValueFormat format, double meter, string expected)
         {
             Assert.Equal(expected, string.Format(new LengthValueFormatProvider(format, DecimalPlaces.F3), "{0}", meter));

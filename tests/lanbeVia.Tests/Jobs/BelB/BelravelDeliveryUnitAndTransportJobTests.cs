@@ -66,6 +66,19 @@ namespace lanbeVia.Tests.Jobs.BelB
         }
 
         [Fact]
+        public void DeliveryUnitCheck_AnUnknownUnitIsNotReloadedWhenThePageAppearsAgain()
+        {
+            using var yard = new Yard("bel-b.json");
+            using var phone = LoggedIn(yard);
+
+            Assert.Contains("Delivery unit not found.", phone.Do("scan 108~999"));
+            phone.Do("tap Settings");
+            var screen = phone.Do("back");
+            Assert.Contains("Delivery unit not found.", screen);
+            Assert.DoesNotContain("Error loading", screen);
+        }
+
+        [Fact]
         public void Job11_DeliveryUnitListsForCheckViewAndTransportsWithDetails()
         {
             using var yard = new Yard("bel-b.json");
@@ -89,6 +102,21 @@ namespace lanbeVia.Tests.Jobs.BelB
             var transports = phone.Do("tap #2");
             Assert.Contains("Transports of DU-402", transports);
             Assert.Contains("#1 ART-304 | FROM | H1-02 | TO | Loading 1", transports);
+        }
+
+        [Fact]
+        public void DeliveryUnitList_AfterAFilterChangeInSettingsShowsEachUnitOnce()
+        {
+            using var yard = new Yard("bel-b.json");
+            using var phone = LoggedIn(yard);
+
+            phone.Do("tap Check delivery units");
+            phone.Do("tap Settings");
+            phone.Do("tap BELRAVEL");
+            phone.Do("toggle Stored");
+            var list = phone.Do("back");
+            Assert.Contains("#3 DU-403", list);
+            Assert.DoesNotContain("#4 ", list);
         }
 
         [Fact]
@@ -140,6 +168,26 @@ namespace lanbeVia.Tests.Jobs.BelB
             Assert.Contains("[Button] Rebook (disabled)", phone.Do("scan 100~LOAD~01"));
             Assert.Equal(1, yard.Data.Belravel.StorePackages.Single(p => p.Package.PackageId == 201).StorePos_Id);
             Assert.Equal(400, yard.Data.Belravel.Transports.Single(t => t.Id == 701).State.UnderlyingValue);
+        }
+
+        [Fact]
+        public void AcceptedTransport_ADeclinedForcedRebookLeavesThePageOpen()
+        {
+            using var yard = new Yard("bel-b.json");
+            using var phone = LoggedIn(yard);
+            phone.Do("tap Transports");
+            phone.Do("pick resource Crane 1");
+            phone.Do("tap #1 Accept");
+            phone.Do("scan 101~A304");
+
+            // H1-03 is locked: the server refuses; No declines forcing it.
+            phone.Do("scan 100~H1~03");
+            phone.Do("answer Yes");
+            Assert.Contains("ALERT Rebook: Rebook not possible. Force it?", phone.Screen);
+            var screen = phone.Do("answer No");
+            Assert.Contains("== Accepted transport", screen);
+            Assert.DoesNotContain("TOAST", screen);
+            Assert.Equal(2, yard.Data.Belravel.StorePackages.Single(p => p.Package.PackageId == 203).StorePos_Id);
         }
 
         [Fact]

@@ -54,6 +54,26 @@ namespace lanbeVia.Tests.Jobs.PpsA
         }
 
         [Fact]
+        public void Settings_OpenWithTheSavedAddressChecked()
+        {
+            using var yard = new Yard("pps-a.json");
+            using var phone = new Phone(Phone.Pps1(yard.Port));
+
+            Assert.Contains("Connected", phone.Do("tap Settings").Replace("\r", "").Split('\n'));
+        }
+
+        [Fact]
+        public void Settings_TheLanguagePickerShowsTheStoredLanguage()
+        {
+            using var yard = new Yard("pps-a.json");
+            var preferences = Phone.Pps1(yard.Port);
+            preferences["language"] = "de";
+            using var phone = new Phone(preferences);
+
+            Assert.Contains("[Picker Language] Deutsch (Deutsch) (", phone.Do("tap Settings"));
+        }
+
+        [Fact]
         public void Job3_TheMenuFollowsTheServersFeatureLevelsAndAScannedArticleOpensRebook()
         {
             using var yard = new Yard("pps-a.json");

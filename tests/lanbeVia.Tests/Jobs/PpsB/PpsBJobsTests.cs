@@ -104,6 +104,21 @@ namespace lanbeVia.Tests.Jobs.PpsB
         }
 
         [Fact]
+        public void QualityCheck_AllAndTheCountFollowTheListWhenASearchIsCleared()
+        {
+            using var yard = new Yard("pps-b.json");
+            using var phone = LoggedIn(yard);
+
+            phone.Do("tap Quality check");
+            phone.Do("pick store Yard North");
+            phone.Do("tap All positions");
+            phone.Do("type Search Slab");
+            Assert.Contains("All\n[Check ] on\n1\n", phone.Do("toggle S-1003").Replace("\r", ""));
+
+            Assert.Contains("All\n[Check ] off\n1\n", phone.Do("type Search").Replace("\r", ""));
+        }
+
+        [Fact]
         public void Job9_StoreIn_RebooksSelectedRackByItsRackNumber()
         {
             using var yard = new Yard("pps-b.json");
