@@ -367,8 +367,9 @@ namespace lanbeVia.Phone
                 var parts = what.Substring(1).Split(' ', 2);
                 if (!int.TryParse(parts[0], out int n) || n < 1 || n > _rows.Count) return "no row " + what;
                 var row = _rows[n - 1];
-                var menu = parts.Length > 1 ? row.Cell.ContextActions.FirstOrDefault(m => Has(m.Text, parts[1])) : null;
-                if (menu != null) { ((IMenuItemController)menu).Activate(); return null; }
+                // A menu entry whose whole text is TEXT goes before one that only contains it.
+                var menu = parts.Length > 1 ? row.Cell.ContextActions.OrderByDescending(m => string.Equals(m.Text, parts[1], StringComparison.OrdinalIgnoreCase)).FirstOrDefault(m => Has(m.Text, parts[1])) : null;
+                if (menu != null) { if (!menu.IsEnabled) return "disabled: " + menu.Text; ((IMenuItemController)menu).Activate(); return null; }
                 if (parts.Length > 1)
                     return TapIn((row.Cell as ViewCell)?.View is View v ? Views(v) : Enumerable.Empty<View>(), parts[1]) ? null : "nothing to tap: " + what;
                 row.List.NotifyRowTapped(row.Index, row.Cell);
@@ -403,9 +404,9 @@ namespace lanbeVia.Phone
                     ((IButtonController)button).SendClicked();
                     return true;
                 }
-                if (view is ImageButton imageButton && string.Equals(NameOf(imageButton), what, StringComparison.OrdinalIgnoreCase))
+                if (view is ImageButton imageButton && (string.Equals(NameOf(imageButton), what, StringComparison.OrdinalIgnoreCase) || string.Equals(CommandName(imageButton), what, StringComparison.OrdinalIgnoreCase)))
                 {
-                    // An image button has no text: it is tapped by its x:Name.
+                    // An image button has no text: it is tapped by its x:Name or the name of its command.
                     if (!imageButton.IsEnabled) continue;
                     ((IButtonController)imageButton).SendClicked();
                     return true;
@@ -420,9 +421,13 @@ namespace lanbeVia.Phone
             return false;
         }
 
-        private T Field<T>(Page page, string name, Func<T, string> label) where T : View
+        /// <summary>The name of the binding context's property that holds the button's command, e.g. ToggleScanSearchCommand.</summary>
+        private static string CommandName(ImageButton button) => button.Command == null ? null : button.BindingContext?.GetType().GetProperties()
+            .FirstOrDefault(p => typeof(System.Windows.Input.ICommand).IsAssignableFrom(p.PropertyType) && p.GetValue(button.BindingContext) == button.Command)?.Name;
+
+        private T Field<T>(IEnumerable<View> views, string name, Func<T, string> label) where T : View
         {
-            var all = Views(page).OfType<T>().ToList();
+            var all = views.OfType<T>().ToList();
             return all.FirstOrDefault(v => string.Equals(NameOf(v), name, StringComparison.OrdinalIgnoreCase))
                 ?? all.FirstOrDefault(v => Has(label(v), name))
                 ?? all.FirstOrDefault(v => Has(LabelBefore(v), name));
@@ -436,27 +441,34 @@ namespace lanbeVia.Phone
             return children.Take(children.IndexOf(view)).OfType<Label>().Select(LabelText).LastOrDefault();
         }
 
-        private IEnumerable<Cell> TableCells(Page page) => Views(page).OfType<TableView>().SelectMany(t => t.Root.SelectMany(section => section));
+        /// <summary>The table cells of the page, or with a SECTION those in the sections whose header holds it.</summary>
+        private IEnumerable<Cell> TableCells(Page page, string section) => Views(page).OfType<TableView>().SelectMany(t => t.Root).Where(s => section == null || Has(s.Title, section)).SelectMany(s => s);
+
+        /// <summary>The views of the page, or with a SECTION those in its table sections.</summary>
+        private List<View> Views(Page page, string section) => (section == null ? Views(page) : TableCells(page, section).OfType<ViewCell>().SelectMany(c => Views(c.View))).ToList();
 
         private string Type(Page page, string rest)
         {
-            var (name, value) = Split(rest);
-            var entryCell = TableCells(page).OfType<EntryCell>().FirstOrDefault(c => Has(c.Label, name) || Has(c.Placeholder, name));
+            var (section, field, text) = Named(rest);
+            var (name, value) = field != null ? (field, text) : Split(text);
+            var views = Views(page, section);
+            var entryCell = TableCells(page, section).OfType<EntryCell>().FirstOrDefault(c => Has(c.Label, name) || Has(c.Placeholder, name));
             if (entryCell != null) { entryCell.Text = value; entryCell.SendCompleted(); return null; }
-            var entry = Field<Entry>(page, name, e => e.Placeholder);
+            var entry = Field<Entry>(views, name, e => e.Placeholder);
             if (entry != null) { entry.Text = value; entry.SendCompleted(); return null; }
-            var search = Field<SearchBar>(page, name, s => s.Placeholder);
+            var search = Field<SearchBar>(views, name, s => s.Placeholder);
             if (search != null) { search.Text = value; search.OnSearchButtonPressed(); return null; }
-            var editor = Field<Editor>(page, name, e => e.Placeholder);
+            var editor = Field<Editor>(views, name, e => e.Placeholder);
             if (editor != null) { editor.Text = value; editor.SendCompleted(); return null; }
             return "no field " + name;
         }
 
         private string Pick(Page page, string rest)
         {
-            foreach (var (name, item) in Splits(rest))
+            var (section, field, text) = Named(rest);
+            foreach (var (name, item) in field != null ? new[] { (field, text) } : Splits(text))
             {
-                var picker = Field<Picker>(page, name, p => p.Title);
+                var picker = Field<Picker>(Views(page, section), name, p => p.Title);
                 if (picker == null) continue;
                 var items = PickerItems(picker).ToList();
                 int index = items.FindIndex(i => string.Equals(i, item, StringComparison.OrdinalIgnoreCase));
@@ -468,14 +480,17 @@ namespace lanbeVia.Phone
             return "no picker and item for " + rest;
         }
 
-        private string Toggle(Page page, string name)
+        private string Toggle(Page page, string rest)
         {
-            var switchCell = TableCells(page).OfType<SwitchCell>().FirstOrDefault(c => Has(c.Text, name));
+            var (section, field, text) = Named(rest);
+            string name = field ?? text;
+            var views = Views(page, section);
+            var switchCell = TableCells(page, section).OfType<SwitchCell>().FirstOrDefault(c => Has(c.Text, name));
             if (switchCell != null) { switchCell.On = !switchCell.On; return null; }
-            var toggle = Field<Switch>(page, name, s => null);
+            var toggle = Field<Switch>(views, name, s => null);
             if (toggle != null) { toggle.IsToggled = !toggle.IsToggled; return null; }
-            var check = Field<CheckBox>(page, name, s => null)
-                ?? Views(page).OfType<CheckBox>().FirstOrDefault(c => c.Parent is Layout l && l.Children.OfType<Label>().Any(b => Has(LabelText(b), name)));
+            var check = Field<CheckBox>(views, name, s => null)
+                ?? views.OfType<CheckBox>().FirstOrDefault(c => c.Parent is Layout l && l.Children.OfType<Label>().Any(b => Has(LabelText(b), name)));
             if (check != null) { if (!check.IsEnabled) return "disabled: " + name; check.IsChecked = !check.IsChecked; return null; }
             return "no switch " + name;
         }
@@ -523,6 +538,13 @@ namespace lanbeVia.Phone
             if (root.Navigation.ModalStack.Count > 0) { root.Navigation.PopModalAsync(); return null; }
             if (page.Navigation.NavigationStack.Count > 1) { page.Navigation.PopAsync(); return null; }
             return "nothing to go back to";
+        }
+
+        /// <summary>Takes off the front of "FIELD TEXT" a section header in quotes as the screen shows it ("-- HEADER") and a FIELD in quotes, each if there.</summary>
+        private static (string Section, string Field, string Text) Named(string rest)
+        {
+            var match = System.Text.RegularExpressions.Regex.Match(rest, "^(?:\"-- ([^\"]*)\"\\s*)?(?:\"([^\"]*)\"\\s*)?(.*)$", System.Text.RegularExpressions.RegexOptions.Singleline);
+            return (match.Groups[1].Success ? match.Groups[1].Value : null, match.Groups[2].Success ? match.Groups[2].Value : null, match.Groups[3].Value);
         }
 
         /// <summary>Splits "FIELD TEXT" at the first space.</summary>
