@@ -151,7 +151,7 @@ namespace lanbeVia.Phone
                     text.AppendLine($"{indent}[Button] {button.Text}{(button.IsEnabled ? "" : " (disabled)")}");
                     break;
                 case Entry entry:
-                    text.AppendLine($"{indent}[Entry {entry.Placeholder}] {entry.Text}");
+                    text.AppendLine($"{indent}[Entry {(string.IsNullOrEmpty(entry.Placeholder) ? NameOf(entry) : entry.Placeholder)}] {entry.Text}");
                     break;
                 case SearchBar search:
                     text.AppendLine($"{indent}[Search {search.Placeholder}] {search.Text}");
