@@ -82,6 +82,9 @@ public class SettingsViewModel : BaseViewModel
         // Subscribed only while visible and removed in OnDisappearing, so a hidden page is not
         // updated and no handler is added twice.
         MobileClientService.NotifConnectionStateChanged += MobileClientService_NotifConnectionStateChanged;
+
+        // A change raised before the subscription was missed, so the state is read once as it is now.
+        NotifyPropertyChanged(nameof(NotifConnectionState));
     }
 
     protected override void OnDisappearing()

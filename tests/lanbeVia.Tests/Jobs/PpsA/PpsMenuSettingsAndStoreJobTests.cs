@@ -7,7 +7,7 @@ using Xunit;
 
 namespace lanbeVia.Tests.Jobs.PpsA
 {
-    /// <summary>PPS1 jobs 2, 3, 7, 13, 15 and PPS4's job 16 through the phone and the yard server with Data/pps-a.json.</summary>
+    /// <summary>PPS1 jobs 2, 3, 7, 13, 15 and PPS4's job 16 through the phone and the yard server with Data/pps-a.json (job 13 also on BELRAVEL with bel-a.json).</summary>
     [Collection("PpsA")]
     public class PpsMenuSettingsAndStoreJobTests
     {
@@ -120,8 +120,12 @@ namespace lanbeVia.Tests.Jobs.PpsA
         {
             using var yard = new Yard("pps-a.json");
             using var phone = new Phone(Phone.Pps1(yard.Port));
+            using var belravelYard = new Yard("bel-a.json");
+            using var belravelPhone = new Phone(Phone.Belravel(belravelYard.Port));
 
+            // The hub mostly reaches Connected before the page appears (most often on BELRAVEL): the lamp shows it then.
             Assert.Contains("[Box YellowGreen]", phone.Do("tap Settings"));
+            Assert.Contains("[Box YellowGreen]", belravelPhone.Do("tap Settings"));
         }
 
         [Fact]
