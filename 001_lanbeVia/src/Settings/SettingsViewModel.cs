@@ -83,8 +83,8 @@ public class SettingsViewModel : BaseViewModel
         // updated and no handler is added twice.
         MobileClientService.NotifConnectionStateChanged += MobileClientService_NotifConnectionStateChanged;
 
-        // A change raised before the subscription was missed, so the state is read once as it is now.
-        NotifyPropertyChanged(nameof(NotifConnectionState));
+        // A change raised before the subscription was missed, so it is handled once for the state as it is now.
+        MobileClientService_NotifConnectionStateChanged(this, null);
     }
 
     protected override void OnDisappearing()
