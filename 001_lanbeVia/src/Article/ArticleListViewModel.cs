@@ -31,6 +31,8 @@ namespace lanbeVia.Article
         private readonly List<int> _selectedProductIds = new List<int>();
         private readonly List<int> _selectedResourceIds = new List<int>();
 
+        private int _loadVersion;
+
 
         #endregion Fields
 
@@ -287,6 +289,7 @@ namespace lanbeVia.Article
         /// </summary>
         private async Task InitializeAsync()
         {
+            var version = ++_loadVersion;
             try
             {
                 ErrorInfo.Reset();
@@ -305,6 +308,7 @@ namespace lanbeVia.Article
                 // A selected sub-filter from the filter list takes precedence over the filter
                 // itself.
                 var articles = await MobileClientService.GetArticleListAsync(SelectedFilter ?? Filter);
+                if (version != _loadVersion) return;
 
                 foreach (var article in articles)
                 {
@@ -324,8 +328,11 @@ namespace lanbeVia.Article
             }
             finally
             {
-                IsLoadingData = false;
-                IsRefreshing = false;
+                if (version == _loadVersion)
+                {
+                    IsLoadingData = false;
+                    IsRefreshing = false;
+                }
             }
         }
 
