@@ -174,8 +174,11 @@ namespace lanbeVia.Article
             await InitializeSearchResultAsync().ConfigureAwait(true);
         }
 
+        private int _searchVersion;
+
         private async Task InitializeSearchResultAsync()
         {
+            var version = ++_searchVersion;
             try
             {
                 ErrorInfo.Reset();
@@ -192,6 +195,10 @@ namespace lanbeVia.Article
                 IsLoadingData = true;
 
                 var searchResult = await MobileClientService.GetArticleSearchResultAsync(SearchText).ConfigureAwait(true);
+                if (version != _searchVersion)
+                {
+                    return;
+                }
                 foreach (var article in searchResult.FoundArticles)
                 {
                     InnerArticles.Add(article);
@@ -206,13 +213,19 @@ namespace lanbeVia.Article
             }
             catch (Exception exc)
             {
-                ErrorInfo.Set(() => Properties.Resources.ArticleListErrorLoading, exc);
+                if (version == _searchVersion)
+                {
+                    ErrorInfo.Set(() => Properties.Resources.ArticleListErrorLoading, exc);
+                }
             }
             finally
             {
-                NotifyPropertyChanged(nameof(IsSearchActive));
-                IsLoadingData = false;
-                IsRefreshing = false;
+                if (version == _searchVersion)
+                {
+                    NotifyPropertyChanged(nameof(IsSearchActive));
+                    IsLoadingData = false;
+                    IsRefreshing = false;
+                }
             }
         }
 
