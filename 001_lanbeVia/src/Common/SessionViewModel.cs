@@ -183,9 +183,9 @@ namespace lanbeVia.Common
                         // helps if underlaying service has invalid information
                         MobileClientService.ResetSession();
 
-                        // Returning false means the caller closes the page; no login dialog is
-                        // shown from this path.
-                        return false; // this is no valid result (will result in renewed login attempt or close if login failed) 
+                        // A login dialog is shown; if the login fails, the caller closes the
+                        // page.
+                        return await LoginWithModalView(); // renewed login attempt (close if login failed) 
                     }
                 }
                 catch (Exception ex)

@@ -68,10 +68,10 @@ namespace lanbeVia.Tests.Jobs.BelA
             Until(phone, "type Password 1234", "mueller - Log out");
             Thread.Sleep(TimeSpan.FromSeconds(6));
 
-            // the server has dropped the session: the page closes and the user is logged out
-            screen = Until(phone, "tap Rebook", "[Button] Log in");
-            Assert.Contains("== obreRia", screen);
-            Assert.DoesNotContain("mueller", screen);
+            // the server has dropped the session: the login is asked again and the page stays
+            Assert.Contains("[Button] Cancel", Until(phone, "tap Rebook", "[Button] Cancel"));
+            phone.Do("type User mueller");
+            Assert.Contains("== Rebook", Until(phone, "type Password 1234", "== Rebook"));
         }
 
         [Fact]

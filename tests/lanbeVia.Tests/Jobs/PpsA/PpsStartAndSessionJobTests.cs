@@ -97,17 +97,16 @@ namespace lanbeVia.Tests.Jobs.PpsA
         }
 
         [Fact]
-        public void Job1_ALostSessionClosesThePageAndTheNextOpenAsksForLogin()
+        public void Job1_ALostSessionAsksForLoginAgainAndKeepsThePage()
         {
-            using var yard = new Yard("pps-a.json", TimeSpan.FromSeconds(1));
+            using var yard = new Yard("pps-a.json", TimeSpan.FromSeconds(3));
             using var phone = new Phone(Phone.Pps1(yard.Port));
             phone.LogIn("Meier", "1234");
-            Thread.Sleep(1500);
+            Thread.Sleep(4000);
 
-            var screen = phone.Do("tap Store overview");
-            Assert.StartsWith("== obreRia Stockyard Mobile", screen);
-            Assert.Contains("[Button] Log out (disabled)", screen);
             Assert.Contains("[Button] Cancel", phone.Do("tap Store overview"));
+            phone.Do("type User Meier");
+            Assert.StartsWith("== Store overview", phone.Do("type Password 1234"));
         }
 
         [Fact]
