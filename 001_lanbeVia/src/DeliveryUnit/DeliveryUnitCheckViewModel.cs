@@ -65,29 +65,36 @@ namespace lanbeVia.DeliveryUnit
 
       public async void Initialize(IDeliveryUnitCheckPage parentPage, IDeliveryUnit deliveryUnit, bool recheck)
       {
-         ParentPage = parentPage;
-         DeliveryUnit = deliveryUnit;
+         try
+         {
+            ParentPage = parentPage;
+            DeliveryUnit = deliveryUnit;
 
-         await InitializeWithValidationAsync(parentPage);
+            await InitializeWithValidationAsync(parentPage);
 
-         await InitializeDeliveryUnitItemsAsync(recheck);
+            await InitializeDeliveryUnitItemsAsync(recheck);
 
-         IsSetDeliveryUnitCheckedPossible = await MobileClientService.IsDeliveryUnitSetCheckedPossibleAsync();
-         // Each flag depends on the one before it: the trailer number can only be set when
-         // checking the whole unit is possible, and can only be needed when it can be set. The
-         // short-circuit also skips the later service calls.
-         IsSetDeliveryUnitTrailerNumberPossible = IsSetDeliveryUnitCheckedPossible && await MobileClientService.IsDeliveryUnitSetTrailerNumberPossibleAsync();
-         IsTrailerNumberNeeded = IsSetDeliveryUnitTrailerNumberPossible && await MobileClientService.IsDeliveryUnitTrailerNumberNeededAsync();
+            IsSetDeliveryUnitCheckedPossible = await MobileClientService.IsDeliveryUnitSetCheckedPossibleAsync();
+            // Each flag depends on the one before it: the trailer number can only be set when
+            // checking the whole unit is possible, and can only be needed when it can be set. The
+            // short-circuit also skips the later service calls.
+            IsSetDeliveryUnitTrailerNumberPossible = IsSetDeliveryUnitCheckedPossible && await MobileClientService.IsDeliveryUnitSetTrailerNumberPossibleAsync();
+            IsTrailerNumberNeeded = IsSetDeliveryUnitTrailerNumberPossible && await MobileClientService.IsDeliveryUnitTrailerNumberNeededAsync();
 
-         OpenStoreInEnable = await MobileClientService.IsStoreInPossibleAsync();
+            OpenStoreInEnable = await MobileClientService.IsStoreInPossibleAsync();
 
-         // Set only after loading, so OnAppearing does not reload items while the first load is
-         // still running.
-         _isInitialized = true;
+            // Set only after loading, so OnAppearing does not reload items while the first load is
+            // still running.
+            _isInitialized = true;
 
-         // The command guards read the flags just loaded, so they are reevaluated once everything
-         // is known.
-         BaseCommand.InvalidateCanExecuteChanged();
+            // The command guards read the flags just loaded, so they are reevaluated once everything
+            // is known.
+            BaseCommand.InvalidateCanExecuteChanged();
+         }
+         catch (Exception ex)
+         {
+            ErrorInfo.Set(() => R.DeliveryUnitErrorLoading, ex);
+         }
       }
 
       public async void Initialize(IDeliveryUnitCheckPage parentPage, string electronicId)
