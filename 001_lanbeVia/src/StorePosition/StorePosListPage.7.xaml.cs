@@ -350,6 +350,7 @@ namespace lanbeVia.StorePosition
         /// <returns></returns>
         private async Task InitializeStorePosListAsync(int? storeId, bool forceGetStorePosFromServer = false)
         {
+            var loadVersion = ++_storePosLoadVersion;
             try
             {
                 ErrorInfo.Reset();
@@ -362,6 +363,8 @@ namespace lanbeVia.StorePosition
                 if (storeId is null) return;
                 IsLoadingData = true;
                 var data = await MobileClientService.GetStorePackageShortListAsync(storeId.Value, forceGetStorePosFromServer);
+                // A newer load has started meanwhile; its data is the one to show.
+                if (loadVersion != _storePosLoadVersion) return;
                 foreach (var pos in data)
                 {
                     // The mark texts passed to Initialize are applied to every position before it
@@ -375,18 +378,23 @@ namespace lanbeVia.StorePosition
             }
             catch (Exception ex)
             {
-                ErrorInfo.Set(() => Properties.Resources.StorePosListErrorLoadingPosPackages, ex);
+                if (loadVersion == _storePosLoadVersion)
+                    ErrorInfo.Set(() => Properties.Resources.StorePosListErrorLoadingPosPackages, ex);
             }
             finally
             {
-                IsLoadingData = false;
-                _isStorePosListInitialized = true;
-                // This ends the pull-to-refresh indicator whether the load succeeded, failed or
-                // had no store.
-                IsRefreshing = false;
+                if (loadVersion == _storePosLoadVersion)
+                {
+                    IsLoadingData = false;
+                    _isStorePosListInitialized = true;
+                    // This ends the pull-to-refresh indicator whether the load succeeded, failed or
+                    // had no store.
+                    IsRefreshing = false;
+                }
             }
         }
         private bool _isStorePosListInitialized;
+        private int _storePosLoadVersion;
 
         /// <summary>
         /// Gets a value indicating whether [show all store positions].
