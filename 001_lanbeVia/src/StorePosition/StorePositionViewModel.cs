@@ -288,6 +288,7 @@ namespace lanbeVia.StorePosition
                 {
                     SelectedStorePosition = null; // Also clears the list of storePositions
                     InnerStorePositions.Clear();
+                    IsLoadingData = false;
                     return;
                 }
 

@@ -64,6 +64,20 @@ namespace lanbeVia.Tests.Jobs.PpsB
         }
 
         [Fact]
+        public void Rebook_WithoutPositionPickerOrSearch_IsNotLeftLoading()
+        {
+            using var yard = new Yard("pps-b.json");
+            var settings = Phone.Pps1(yard.Port);
+            settings["rebook_allowstorepositionsearch"] = false;
+            using var phone = new Phone(settings, "Newland", "MT90");
+            phone.LogIn("Meier", "1234");
+
+            var screen = phone.Do("tap Rebook");
+            Assert.StartsWith("== Rebook", screen);
+            Assert.DoesNotContain("Loading data", screen);
+        }
+
+        [Fact]
         public void Rebook_UnknownDestination_IsNotFoundAndCannotBeSent()
         {
             using var yard = new Yard("pps-b.json");
