@@ -20,12 +20,12 @@ namespace lanbeVia.Transport
         }
 
         /// <summary>
-        /// SelectionMode is None, so each tap raises this handler and assigns the tapped row
-        /// directly. The item is cast to Transport, so every row in Transports must be that type.
+        /// SelectionMode is None, so each tap raises this handler. The tapped row is a transport
+        /// detail, so the Transport it holds is selected.
         /// </summary>
         async void _transportList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            ((TransportListViewModel)BindingContext).SelectedTransport = (BRATEDOR.Stockyard.Common.Data.Transport)e.Item;
+            ((TransportListViewModel)BindingContext).SelectedTransport = (e.Item as IStoreCommissTransport)?.Transport as BRATEDOR.Stockyard.Common.Data.Transport;
 
             if (((TransportListViewModel)BindingContext).HasSelectedTransport)
             {
