@@ -21,6 +21,7 @@ namespace lanbeVia.Transport
 		#region Fields
 
 		private bool _isInitialized;
+		private int _transportLoadVersion;
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
 		private IDeliveryUnit _deliveryUnit;
 		private BRATEDOR.Common.Globalization.Units.LengthValueFormat _lastLengthValueFormat;
@@ -340,11 +341,16 @@ namespace lanbeVia.Transport
 		{
 			try
 			{
+				int loadVersion = ++_transportLoadVersion;
 				ErrorInfo.Reset();
 				InnerTransports.Clear();
 				IsLoadingData = true;
 
-				foreach (var trans in await MobileClientService.GetTransportListAsync(resource_id))
+				var transports = await MobileClientService.GetTransportListAsync(resource_id);
+				// A newer load has started meanwhile; only its result is shown.
+				if (loadVersion != _transportLoadVersion) return;
+
+				foreach (var trans in transports)
 				{
 					InnerTransports.Add(trans);
 				}
@@ -371,11 +377,16 @@ namespace lanbeVia.Transport
 		{
 			try
 			{
+				int loadVersion = ++_transportLoadVersion;
 				ErrorInfo.Reset();
 				InnerTransports.Clear();
 				IsLoadingData = true;
 
-				foreach (var trans in await MobileClientService.GetTransportListByDeliveryUnitAsync(DeliveryUnit))
+				var transports = await MobileClientService.GetTransportListByDeliveryUnitAsync(DeliveryUnit);
+				// A newer load has started meanwhile; only its result is shown.
+				if (loadVersion != _transportLoadVersion) return;
+
+				foreach (var trans in transports)
 				{
 					InnerTransports.Add(trans);
 				}
