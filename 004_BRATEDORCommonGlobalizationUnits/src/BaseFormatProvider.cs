@@ -197,9 +197,8 @@ namespace BRATEDOR.Common.Globalization.Units
             if (!m.Success)
                 return new ParseResult(ParseResultReason.WrongFormat);
 
-            // Parsed with the current culture even when numberFormat was given, so a custom
-            // separator in the regex may not match what TryParse accepts.
-            if (!double.TryParse(m.Groups["value"].Value, out value))
+            // Parsed with the same number format as the regex, so both agree on the separator.
+            if (!double.TryParse(m.Groups["value"].Value, NumberStyles.Float | NumberStyles.AllowThousands, nfi, out value))
                 return new ParseResult(ParseResultReason.WrongFormat);
 
             // text group explicit check only fails if unit is included
