@@ -37,7 +37,7 @@ namespace BRATEDOR.Common.Globalization.Units
 			// that is carried into one more foot, away from zero.
 			if (System.Math.Abs(InchPartFractions.Whole) == 12 && !InchPartFractions.IsFraction)
 				{
-				Feet = Feet + (Feet < 0 ? -1 : 1);
+				Feet = Feet + (InchPartFractions.Negative ? -1 : 1);
 				InchPartFractions = MixedFraction.FromDouble(0, Denominator);
 				}
 			}

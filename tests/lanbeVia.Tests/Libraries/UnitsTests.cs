@@ -19,6 +19,7 @@ namespace lanbeVia.Tests.Libraries
         [InlineData(LengthValueFormat.ImperialDecimalFoot, 1.0, "3.281 ft")]
         [InlineData(LengthValueFormat.ImperialFraction, 1.0, "3'-3³⁄₈\"")]
         [InlineData(LengthValueFormat.ImperialNoFraction, 0.91, "3'")]   // 2' 11.83" rounds to 3'
+        [InlineData(LengthValueFormat.ImperialFraction, -0.3047, "-1'")]   // -11.996" rounds to -12": one foot less
         public void LengthIsFormattedInTheChosenFormat(LengthValueFormat format, double meter, string expected)
         {
             Assert.Equal(expected, string.Format(new LengthValueFormatProvider(format, DecimalPlaces.F3), "{0}", meter));
