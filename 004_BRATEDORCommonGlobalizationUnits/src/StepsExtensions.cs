@@ -50,7 +50,7 @@ namespace BRATEDOR.Common.Globalization.Units
 
 		private static double ConstIUGram { get; } = UnitsTool.ConvertPoundToKilogram(0.001);
 
-		private static double ConstIUNewton { get; } = UnitsTool.ConvertKipToKiloNewton(1000.0);
+		private static double ConstIUNewton { get; } = UnitsTool.ConvertKipToKiloNewton(0.001);
 
 		private static double ConstIUKiloNewton { get; } = UnitsTool.ConvertKipToKiloNewton(1.0);
 
@@ -192,8 +192,8 @@ namespace BRATEDOR.Common.Globalization.Units
 		}
 
 		/// <summary>
-		/// Returns kilonewtons, so the SI Newton step is 0.001. The imperial Newton step is 1000
-		/// kip converted, larger than the imperial KiloNewton step of 1 kip.
+		/// Returns kilonewtons, so the SI Newton step is 0.001. The imperial Newton step is 0.001
+		/// kip converted, finer than the imperial KiloNewton step of 1 kip.
 		/// </summary>
 		public static double GetRoundedForceStepInKiloNewton(this ForceStep forceStep, ForceValueFormat forceValueFormat)
 		{
