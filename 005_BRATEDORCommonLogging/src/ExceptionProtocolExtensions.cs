@@ -179,12 +179,12 @@ namespace BRATEDOR.Common.Logging
     {
       try
       {
-        Version version = (Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly()).GetName().Version;
+        Version version = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Version;
         // A build number of 0 is taken as a sign the entry assembly carries no useful version, and
-        // the calling assembly's version is used instead.
+        // this library's assembly version is used instead.
         if (version.Build == 0) //.NETStandard based version?
         {
-          version = Assembly.GetCallingAssembly().GetName().Version;
+          version = Assembly.GetExecutingAssembly().GetName().Version;
         }
 
         return String.Format("(V:{0}.{1})", version.Build, version.Revision);
