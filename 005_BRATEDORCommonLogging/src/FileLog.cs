@@ -395,7 +395,7 @@ namespace BRATEDOR.Common.Logging
             // check for existing backups
             HandleRetention(RetainCount);
 
-            OpenStreams(FileMode.Create);
+            OpenStreams(FileMode.Append);
         }
 
         private void OpenStreams(FileMode fileMode)
@@ -567,14 +567,17 @@ namespace BRATEDOR.Common.Logging
         /// </summary>
         public void Close()
         {
-            if (IsOpen)
+            lock (SyncObject)
             {
-                FlushProtocol(true);
+                if (IsOpen)
+                {
+                    FlushProtocol(true);
 
-                IsOpen = false;
+                    IsOpen = false;
+                }
+
+                CloseAllStreams();
             }
-
-            CloseAllStreams();
         }
 
         private void CloseAllStreams()
@@ -666,7 +669,10 @@ namespace BRATEDOR.Common.Logging
                     Write("LOGS FLUSHED", 10, true);
                 }
 
-                StreamWriter.Flush();
+                lock (SyncObject)
+                {
+                    StreamWriter.Flush();
+                }
             }
             catch (Exception)
             {

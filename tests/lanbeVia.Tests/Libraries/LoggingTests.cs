@@ -38,6 +38,18 @@ namespace lanbeVia.Tests.Libraries
         }
 
         [Fact]
+        public void NoLineIsLostWhenTheFileIsFullWithinOneSecond()
+        {
+            var logger = new Logger(new FileLoggerParams(Path.Combine(_directory, "app.log"), 0, 2000, System.Text.Encoding.UTF8, TimeSpan.FromDays(2), 100));
+            for (var i = 0; i < 100; i++)
+                logger.WriteInfo($"line {i:000} " + new string('x', 80));
+            logger.Dispose();
+
+            var text = ReadLog();
+            Assert.All(Enumerable.Range(0, 100), i => Assert.Contains($"line {i:000} ", text));
+        }
+
+        [Fact]
         public void LinesBelowTheProtocolLevelAreDropped()
         {
             // ProtocolLevel is on the old scale: Info 1, Warning 5, Error 10.
