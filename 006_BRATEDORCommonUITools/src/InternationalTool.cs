@@ -62,7 +62,7 @@ namespace BRATEDOR.Common.UI.Tools
 					code = "zh-Hans";
 				// Every code except zh-Hans is cut to its two-letter language part, so "de-AT"
 				// maps to German. A code shorter than two characters throws
-				// ArgumentOutOfRangeException, which is not caught here.
+				// ArgumentOutOfRangeException, which lands in the catch below.
 				if (code != "zh-Hans")
 					code = code.Substring(0, 2);
 				// Matches on prefix, so "de" finds "de-DE" and "zh-Hans" finds itself. First
@@ -70,7 +70,7 @@ namespace BRATEDOR.Common.UI.Tools
 				var pair = LangCodeMapping.First(p => p.Value.StartsWith(code, StringComparison.InvariantCultureIgnoreCase));
 				return pair.Key;
 			}
-			catch (InvalidOperationException)
+			catch (Exception e) when (e is InvalidOperationException || e is ArgumentOutOfRangeException)
 			{
 				// Any code with no entry in the table falls back to English.
 				return LanguageId.English;

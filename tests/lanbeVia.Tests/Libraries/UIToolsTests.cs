@@ -94,6 +94,7 @@ namespace lanbeVia.Tests.Libraries
         [InlineData("zh-CHS", LanguageId.Chinese, "zh-Hans")]
         [InlineData("pt-BR", LanguageId.Portugese, "pt-PT")]
         [InlineData("xx-XX", LanguageId.English, "en-US")]
+        [InlineData("", LanguageId.English, "en-US")]   // the invariant culture
         public void LanguageIsFoundByCultureCode(string code, LanguageId expected, string culture)
         {
             Assert.Equal(expected, InternationalTool.GetLanguageFromCode(code));
