@@ -62,6 +62,8 @@ namespace BRATEDOR.Common.UI.Tools.STATools
         {
             _thread = new System.Threading.Thread(run) {Name = "STA-JobQueue"};
             _thread.SetApartmentState(ApartmentState.STA);
+            // Clears the stopped state before the worker starts running.
+            _stoppedEvent.Reset();
             _thread.Start();
         }
 
@@ -103,17 +105,14 @@ namespace BRATEDOR.Common.UI.Tools.STATools
 
         private void run()
         {
-            // Clears the stopped state so the worker starts running.
-            _stoppedEvent.Reset();
-
             WaitHandle[] myEvents = new WaitHandle[2] { _stoppedEvent, _dataAvailable };
 
             // WaitAny returns index 0 for _stoppedEvent, which ends the loop. Jobs still queued at
             // that point are never run.
             while (WaitHandle.WaitAny(myEvents) != 0)
             {
-                // One job is taken per wake-up of the AutoResetEvent.
-                if (_jobQueue.TryDequeue(out STAJob job))
+                // All queued jobs are taken per wake-up of the AutoResetEvent.
+                while (_jobQueue.TryDequeue(out STAJob job))
                     job.Run();
             }
         }
