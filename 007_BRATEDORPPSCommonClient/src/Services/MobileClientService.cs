@@ -215,7 +215,20 @@ namespace BRATEDOR.PPS.Common.Client.Services
 
                 if (_initializeFeatureLevelsTask != null)
                 {
-                    _featureLevels = await _initializeFeatureLevelsTask;
+                    try
+                    {
+                        _featureLevels = await _initializeFeatureLevelsTask;
+                    }
+                    catch (Exception)
+                    {
+                        lock (CommunicationService)
+                        {
+                            _initializeFeatureLevelsTask = null;
+                        }
+
+                        throw;
+                    }
+
                     if (_featureLevels != null)
                     {
                         // ActiveClient changes only when the server sends a positive id. An id
