@@ -9,11 +9,11 @@ namespace BRATEDOR.PPS.ServiceContract.Tools
     public static class EndpointAddressTool
     {
         /// <summary>
-        /// Uses the default isServerSite of true, so a MobileHttpSignalR address gets the "+" host.
+        /// Uses isServerSite of false, so a MobileHttpSignalR address gets the given host name.
         /// </summary>
         public static Uri GetEndpointUriAddress(ConnectionType protocol, string hostName, int port)
         {
-            return new Uri(GetEndpointAddress(protocol, hostName, port));
+            return new Uri(GetEndpointAddress(protocol, hostName, port, false));
         }
 
         public static string GetEndpointAddress(ConnectionType protocol, string hostName, int port,
