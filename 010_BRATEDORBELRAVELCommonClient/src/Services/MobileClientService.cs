@@ -152,12 +152,17 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
                 }
                 // Can be null when another caller has already finished and cleared the task;
                 // _featureLevels then already holds that caller's result.
-                if (_initializeFeatureLevelsTask != null)
-                    _featureLevels = await _initializeFeatureLevelsTask;
-
-                lock (CommunicationService)
+                try
                 {
-                    _initializeFeatureLevelsTask = null;
+                    if (_initializeFeatureLevelsTask != null)
+                        _featureLevels = await _initializeFeatureLevelsTask;
+                }
+                finally
+                {
+                    lock (CommunicationService)
+                    {
+                        _initializeFeatureLevelsTask = null;
+                    }
                 }
             }
             finally
