@@ -369,10 +369,11 @@ namespace lanbeVia.StorePosition
         /// <summary>
         /// The selection and list are cleared before the early return, so a null store or a hidden
         /// picker always leaves an empty list. IsLoadingData is reset in finally on every path,
-        /// including that return.
+        /// including that return, unless a newer load has started meanwhile.
         /// </summary>
         private async Task InitializeStorePosListAsync(int? storeId, bool forceGetStorePosFromServer = false)
         {
+            var loadVersion = ++_storePosLoadVersion;
             try
             {
                 StorePosErrorInfo.Reset();
@@ -393,21 +394,27 @@ namespace lanbeVia.StorePosition
                 IsLoadingData = true;
 
                 var storePosList = await MobileClientService.GetStorePositionListAsync(storeId.Value, forceGetStorePosFromServer);
+                // A newer load has started meanwhile; its data is the one to show.
+                if (loadVersion != _storePosLoadVersion) return;
 
                 foreach (var storePos in storePosList)
                     InnerStorePositions.Add(storePos);
             }
             catch (Exception exc)
             {
-                StorePosErrorInfo.Set(
-                    () => Properties.Resources.StorePosListErrorLoadingPosPackages,
-                    exc);
+                if (loadVersion == _storePosLoadVersion)
+                    StorePosErrorInfo.Set(
+                        () => Properties.Resources.StorePosListErrorLoadingPosPackages,
+                        exc);
             }
             finally
             {
-                IsLoadingData = false;
+                if (loadVersion == _storePosLoadVersion)
+                    IsLoadingData = false;
             }
         }
+
+        private int _storePosLoadVersion;
 
         public ReadOnlyObservableCollection<IStorePosition> StorePositions { get; }
 
