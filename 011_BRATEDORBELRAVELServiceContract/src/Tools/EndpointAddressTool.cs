@@ -5,12 +5,12 @@ namespace BRATEDOR.BELRAVEL.ServiceContract.Tools
     public static class EndpointAddressTool
     {
         /// <summary>
-        /// Builds the address with the default server-side form, so for MobileHttpSignalR the host
-        /// is "+" rather than hostName.
+        /// Builds the address with the client-side form, so for MobileHttpSignalR the host is
+        /// hostName; the server-side "+" host is no valid Uri.
         /// </summary>
         public static Uri GetEndpointUriAddress(ConnectionType protocol, string hostName, int port)
         {
-            return new Uri(GetEndpointAddress(protocol, hostName, port));
+            return new Uri(GetEndpointAddress(protocol, hostName, port, false));
         }
 
         /// <summary>
