@@ -13,8 +13,8 @@ namespace BRATEDOR.Common.Logging
   /// </summary>
   public static class ExceptionProtocolExtensions
   {
-    private const string StrTemp5 = "{0}[Native:{1:000000} SQL:{2}] {3}";
-    private const string StrTemp11 = "{0}| {1}{2}";
+    private const string NativeSqlErrorLineFormat = "{0}[Native:{1:000000} SQL:{2}] {3}";
+    private const string DetailLineFormat = "{0}| {1}{2}";
 
     /// <summary>
     /// Lazy so the entry assembly version is read once per process and reused by every protocol
@@ -328,7 +328,7 @@ namespace BRATEDOR.Common.Logging
       if (!String.IsNullOrEmpty(exc.HelpLink) && (protocolDetail & ExceptionProtocolDetails.ErrorHelpKey) == ExceptionProtocolDetails.ErrorHelpKey)
       {
         protText.AppendLine();
-        protText.Append(String.Format(StrTemp11, offsetText, "Help:       ", exc.HelpLink));
+        protText.Append(String.Format(DetailLineFormat, offsetText, "Help:       ", exc.HelpLink));
       }
 
       if ((protocolDetail & ExceptionProtocolDetails.Severity) == ExceptionProtocolDetails.Severity)
@@ -337,7 +337,7 @@ namespace BRATEDOR.Common.Logging
         if (!String.IsNullOrEmpty(severity))
         {
           protText.AppendLine();
-          protText.Append(String.Format(StrTemp11, offsetText, "Severity:   ", severity));
+          protText.Append(String.Format(DetailLineFormat, offsetText, "Severity:   ", severity));
         }
       }
 
@@ -349,7 +349,7 @@ namespace BRATEDOR.Common.Logging
           protText.AppendLine();
           // Leading blanks of each trace line are trimmed and later lines are padded to the width
           // of "StackTrace: " so the frames form one column.
-          protText.Append(String.Format(StrTemp11, offsetText, i == 0 ? "StackTrace: " : "            ", traceLines[i].TrimStart(' ')));
+          protText.Append(String.Format(DetailLineFormat, offsetText, i == 0 ? "StackTrace: " : "            ", traceLines[i].TrimStart(' ')));
         }
       }
     }

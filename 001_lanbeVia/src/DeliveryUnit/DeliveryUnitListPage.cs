@@ -2,7 +2,7 @@ namespace lanbeVia.DeliveryUnit
 {
 	public partial class DeliveryUnitListPage : lanbeVia.Common.BaseContentPage, IDeliveryUnitListPage, lanbeVia.Common.ISessionViewModelPage
 	{
-		private sealed partial class fu
+		private sealed partial class CheckButtonsRowTemplate
 		{
 			internal object LoadDataTemplate()
 			{

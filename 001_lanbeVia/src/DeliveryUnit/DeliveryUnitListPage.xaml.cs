@@ -73,7 +73,7 @@ namespace lanbeVia.DeliveryUnit
 
     /// <summary>
     /// The page has no XAML; this builds it in code (from DeliveryUnitListPage.2). The plain list
-    /// rows come from LoadDataTemplate, the rows with check buttons from the fu template.
+    /// rows come from LoadDataTemplate, the rows with check buttons from CheckButtonsRowTemplate.
     /// </summary>
     private void InitializeComponent()
     {
@@ -89,7 +89,7 @@ namespace lanbeVia.DeliveryUnit
       this.ToolbarItems.Add(settingsItem);
 
       this.Resources.Add("dtViewDU", LoadDataTemplate());
-      this.Resources.Add("dtCheckButtonsDU", new DataTemplate(() => new fu { parentValues = new object[] { this } }.LoadDataTemplate()));
+      this.Resources.Add("dtCheckButtonsDU", new DataTemplate(() => new CheckButtonsRowTemplate { parentValues = new object[] { this } }.LoadDataTemplate()));
 
       var grid = new Grid { RowSpacing = 0 };
       grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
@@ -218,7 +218,7 @@ namespace lanbeVia.DeliveryUnit
       return value;
     }
 
-    private sealed partial class fu
+    private sealed partial class CheckButtonsRowTemplate
     {
       // The elements around the row, nearest first, searched for the list and the styles.
       internal object[] parentValues;
