@@ -23,12 +23,12 @@ namespace lanbeVia.ScanInput
 
             // One recognizer is shared by both labels, so tapping either the value or the error
             // switches to manual input.
-            var tapGestureRecognizerLables = new TapGestureRecognizer
+            var tapGestureRecognizerLabels = new TapGestureRecognizer
             {
                 Command = new Command(SetManualInputMode)
             };
-            _lblScanValue.GestureRecognizers.Add(tapGestureRecognizerLables);
-            _lblScanErrorInfo.GestureRecognizers.Add(tapGestureRecognizerLables);
+            _lblScanValue.GestureRecognizers.Add(tapGestureRecognizerLabels);
+            _lblScanErrorInfo.GestureRecognizers.Add(tapGestureRecognizerLabels);
 
             UpdateButtonScanEnabled();
         }

@@ -304,14 +304,14 @@ namespace lanbeVia.StorePosition
                 UpdateAllStorePositions();
 
                 // load store pos of store
-                InitializeSorePosListAsync(_selectedStore);
+                InitializeStorePosListAsync(_selectedStore);
             }
         }
 
         /// <summary>
         /// This is an async void bridge, so the synchronous setter can start the load.
         /// </summary>
-        private async void InitializeSorePosListAsync(IStore selectedStore)
+        private async void InitializeStorePosListAsync(IStore selectedStore)
         {
             await InitializeStorePosListAsync(selectedStore?.Id);
         }

@@ -321,12 +321,12 @@ namespace lanbeVia.StorePosition
             }
         }
 
-        private IStore GetStoreById(int? rebook_SelectedStoreId)
+        private IStore GetStoreById(int? storeId)
         {
-            if (!rebook_SelectedStoreId.HasValue)
+            if (!storeId.HasValue)
                 return null;
 
-            return InnerStoreList.FirstOrDefault(s => s.Id == rebook_SelectedStoreId.Value);
+            return InnerStoreList.FirstOrDefault(s => s.Id == storeId.Value);
         }
 
         public IStore SelectedStore
@@ -346,11 +346,11 @@ namespace lanbeVia.StorePosition
                 // Fire-and-forget, because a property setter cannot await. Errors are caught
                 // inside InitializeStorePosListAsync and shown through StorePosErrorInfo. A null
                 // store clears the position list.
-                InitializeSorePosListAsync(_selectedStore);
+                InitializeStorePosListAsync(_selectedStore);
             }
         }
 
-        private async void InitializeSorePosListAsync(IStore selectedStore)
+        private async void InitializeStorePosListAsync(IStore selectedStore)
         {
             await InitializeStorePosListAsync(selectedStore?.Id);
         }

@@ -27,12 +27,12 @@ namespace lanbeVia.Droid.Services
             // Only SCAN_BARCODE1 reaches subscribers; the other extras are passed on but unused.
             string scanResult = intent.GetStringExtra("SCAN_BARCODE1"); // Barcode data
             string scanResult_2 = intent.GetStringExtra("SCAN_BARCODE2");
-            int barocdeType = intent.GetIntExtra("SCAN_BARCODE_TYPE", -1); // Barcode: Return the symbology of the letter identifier
+            int barcodeType = intent.GetIntExtra("SCAN_BARCODE_TYPE", -1); // Barcode: Return the symbology of the letter identifier
             string barcodeTypeName = intent.GetStringExtra("SCAN_BARCODE_TYPE_NAME"); // Barcode type
             string scanState = intent.GetStringExtra("SCAN_STATE"); // The state that returns the scan. ok is a normal return, cancel is the user to press the Back key
             // Any state other than "ok", compared without case, counts as a cancel. A missing
             // extra also counts as a cancel.
-            _parent?.HandleScanResult(StringComparer.OrdinalIgnoreCase.Equals("ok", scanState), scanResult,scanResult_2,barocdeType,barcodeTypeName);
+            _parent?.HandleScanResult(StringComparer.OrdinalIgnoreCase.Equals("ok", scanState), scanResult,scanResult_2,barcodeType,barcodeTypeName);
         }
     }
 
