@@ -153,20 +153,20 @@ namespace lanbeVia.Settings
             );
         #endregion
 
-        #region server specifig settings pages
+        #region server specific settings pages
 
         /// <summary>
-        /// List of server specifig settings pages
+        /// List of server specific settings pages
         /// </summary>
         private readonly List<ISettingsPage> _serverSettingsPages = new List<ISettingsPage>();
 
         /// <summary>
-        /// Server specifig settings pages
+        /// Server specific settings pages
         /// </summary>
         public IEnumerable<ISettingsPage> SettingsPages => _serverSettingsPages;
 
         /// <summary>
-        /// Remove server specifig settings pages
+        /// Remove server specific settings pages
         /// </summary>
         public void RemoveServerSpecifigPages()
         {
@@ -182,9 +182,9 @@ namespace lanbeVia.Settings
         }
 
         /// <summary>
-        /// Add server specifig settings pages
+        /// Add server specific settings pages
         /// </summary>
-        /// <param name="settingsPages">server specifig settings pages</param>
+        /// <param name="settingsPages">server specific settings pages</param>
         public void AddServerSpecifigPages(IEnumerable<ISettingsPage> settingsPages)
         {
             foreach (var p in settingsPages)

@@ -389,7 +389,7 @@ namespace lanbeVia.StorePosition
             }
         }
 
-        // *** IStorePsitionSettingsParent ***
+        // *** IStorePositionSettingsParent ***
         public bool AllowStorePositionPicker => AppSettings.Rebook_AllowStorePositionPicker;
         public bool AllowStorePositionSearch => AppSettings.Rebook_AllowStorePositionSearch;
 

@@ -27,7 +27,7 @@ namespace lanbeVia.StorePosition
 
 
 
-        #region Construcion
+        #region Construction
 
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
         private bool _isLoadingData;
@@ -253,7 +253,7 @@ namespace lanbeVia.StorePosition
 
 
 
-        #region Store picker initializaion
+        #region Store picker initialization
 
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
         private IStore _selectedStore;
@@ -364,7 +364,7 @@ namespace lanbeVia.StorePosition
 
 
 
-        #region Store position picker initializaion
+        #region Store position picker initialization
 
         /// <summary>
         /// The selection and list are cleared before the early return, so a null store or a hidden
