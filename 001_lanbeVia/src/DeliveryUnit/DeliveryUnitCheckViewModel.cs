@@ -567,7 +567,7 @@ namespace lanbeVia.DeliveryUnit
                if (i == null)
                   return;
 
-               ((EnumValue)i.State).OriginalValue = newState;
+               i.State.OriginalValue = newState;
                i.CurrentAmount = i.State.IsChecked ? i.Amount : 0;
 
                BaseCommand.InvalidateCanExecuteChanged();

@@ -203,7 +203,7 @@ namespace lanbeVia.DeliveryUnit
     }
 
     private static ImageSource SvgImage(string resourceName)
-        => (ImageSource)((IMarkupExtension)new SvgImageSourceExtension { ResourceName = resourceName }).ProvideValue(null);
+        => (ImageSource)new SvgImageSourceExtension { ResourceName = resourceName }.ProvideValue(null);
 
     /// <summary>
     /// Looks in the page's own resources first, then the application's; returns null when

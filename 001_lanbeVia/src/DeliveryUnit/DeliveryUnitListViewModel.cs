@@ -492,7 +492,7 @@ namespace lanbeVia.DeliveryUnit
                         try
                         {
                             // update State
-                            ((EnumValue)du.State).OriginalValue = newState;
+                            du.State.OriginalValue = newState;
                             // is deleted from list?
                             if (!(SelectedFilter ?? Filter).IsInFilter(du))
                             {

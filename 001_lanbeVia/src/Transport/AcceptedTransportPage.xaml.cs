@@ -5,7 +5,7 @@ public partial class AcceptedTransportPage : global::lanbeVia.Common.BaseContent
 
 	public AcceptedTransportPage(global::BRATEDOR.Stockyard.Common.Data.IStoreCommissTransportDetail transport) {
 		this.InitializeComponent();
-		this.AcceptedTransportViewModel.Initialize((global::lanbeVia.Transport.IAcceptedTransportPage)this, transport);
+		this.AcceptedTransportViewModel.Initialize(this, transport);
 		this._scanInput.SetValidTypes(global::System.Linq.Enumerable.Union<global::BRATEDOR.Barcode.Definitions.ElectronicId.Type>(this.AcceptedTransportViewModel.GetValidArticleElectronicIdTypes(), this.AcceptedTransportViewModel.GetValidStorePositionElectronicIdTypes()), false);
 	}
 	

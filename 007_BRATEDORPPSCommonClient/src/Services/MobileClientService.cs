@@ -932,7 +932,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                 // The article must be an ArticleProductInfo with a non-null PackageId.
                 case 1:
                     return await RebookResultAsync(CommunicationService.RebookV1Async(
-                        (int) article.PackageId,
+                        article.PackageId,
                         ((ArticleProductInfo) article).IsFt,
                         destination.Id,
                         doAnyway,
@@ -2076,25 +2076,25 @@ namespace BRATEDOR.PPS.Common.Client.Services
             switch (usedFeatureLevel)
             {
                 case 1:
-                    await CommunicationService.SetElementCheckedV1((int)deliveryUnitItem.Id,
+                    await CommunicationService.SetElementCheckedV1(deliveryUnitItem.Id,
                         ((DeliveryUnitItem)deliveryUnitItem).IsFt, true);
                     deliveryUnitItem.CurrentAmount = deliveryUnitItem.Amount;
                     deliveryUnitItem.State.OriginalValue = 61;
                     break;
                 case 2:
-                    await CommunicationService.SetElementCheckedV2((int) deliveryUnitItem.Id,
+                    await CommunicationService.SetElementCheckedV2(deliveryUnitItem.Id,
                         ((DeliveryUnitItem) deliveryUnitItem).IsFt, true);
                     deliveryUnitItem.CurrentAmount = deliveryUnitItem.Amount;
                     deliveryUnitItem.State.OriginalValue = 0;
                     break;
                 case 3:
-                    await CommunicationService.SetElementCheckedV3((int) deliveryUnitItem.Id,
+                    await CommunicationService.SetElementCheckedV3(deliveryUnitItem.Id,
                         ((DeliveryUnitItem) deliveryUnitItem).IsFt, true);
                     deliveryUnitItem.CurrentAmount = deliveryUnitItem.Amount;
                     deliveryUnitItem.State.OriginalValue = 0;
                     break;
                 case 4:
-                    await CommunicationService.SetElementCheckedV4((int) deliveryUnitItem.Id,
+                    await CommunicationService.SetElementCheckedV4(deliveryUnitItem.Id,
                         ((DeliveryUnitItem) deliveryUnitItem).IsFt, true);
                     deliveryUnitItem.CurrentAmount = deliveryUnitItem.Amount;
                     deliveryUnitItem.State.OriginalValue = 0;
@@ -2110,7 +2110,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                         }
                         else
                         {
-                            await CommunicationService.SetElementCheckedV5((int) deliveryUnitItem.Id, productArticleV5.IsFt,
+                            await CommunicationService.SetElementCheckedV5(deliveryUnitItem.Id, productArticleV5.IsFt,
                                 true);
                         }
                         deliveryUnitItem.CurrentAmount = deliveryUnitItem.Amount;
@@ -2126,23 +2126,23 @@ namespace BRATEDOR.PPS.Common.Client.Services
             switch (usedFeatureLevel)
             {
                 case 1:
-                    await CommunicationService.SetElementCheckedV1((int) deliveryUnitItem.Id,
+                    await CommunicationService.SetElementCheckedV1(deliveryUnitItem.Id,
                         ((DeliveryUnitItem) deliveryUnitItem).IsFt, false);
                     // Level 1 restores the item's own StatusId. Later levels set 1.
                     deliveryUnitItem.State.OriginalValue = ((DeliveryUnitItem) deliveryUnitItem).StatusId;
                     break;
                 case 2:
-                    await CommunicationService.SetElementCheckedV2((int) deliveryUnitItem.Id,
+                    await CommunicationService.SetElementCheckedV2(deliveryUnitItem.Id,
                         ((DeliveryUnitItem) deliveryUnitItem).IsFt, false);
                     deliveryUnitItem.State.OriginalValue = 1;
                     break;
                 case 3:
-                    await CommunicationService.SetElementCheckedV3((int) deliveryUnitItem.Id,
+                    await CommunicationService.SetElementCheckedV3(deliveryUnitItem.Id,
                         ((DeliveryUnitItem) deliveryUnitItem).IsFt, false);
                     deliveryUnitItem.State.OriginalValue = 1;
                     break;
                 case 4:
-                    await CommunicationService.SetElementCheckedV4((int) deliveryUnitItem.Id,
+                    await CommunicationService.SetElementCheckedV4(deliveryUnitItem.Id,
                         ((DeliveryUnitItem) deliveryUnitItem).IsFt, false);
                     deliveryUnitItem.State.OriginalValue = 1;
                     break;
@@ -2157,7 +2157,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
                         }
                         else
                         {
-                            await CommunicationService.SetElementCheckedV5((int) deliveryUnitItem.Id, productArticleV5.IsFt,
+                            await CommunicationService.SetElementCheckedV5(deliveryUnitItem.Id, productArticleV5.IsFt,
                                 false);
                         }
 

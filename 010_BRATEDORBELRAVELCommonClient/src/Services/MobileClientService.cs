@@ -1109,9 +1109,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Services
                                                                                         packagesByStorePos[sp.Id].Select(p => new Package(p))))
                                             .ToArray();
 
-                // Returns null if the array type does not match IStorePositionWithPackages[] as a
-                // reference conversion.
-                return result as IStorePositionWithPackages[];
+                return result;
             }
             return null;
         }
