@@ -68,8 +68,7 @@ namespace BRATEDOR.Common.Logging
     /// <returns>InnerExceptions in Intertext-Format</returns>
     public static string GetProtocolText(this Exception exc, bool addErrorDateTime, ExceptionProtocolDetails protocolDetail)
     {
-      string result = GetProtocolText(exc, addErrorDateTime, null, protocolDetail);
-      return result;
+      return GetProtocolText(exc, addErrorDateTime, null, protocolDetail);
     }
 
     /// <summary>

@@ -1938,8 +1938,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
             {
                 case 1:
                     var itemsV1 = await CommunicationService.GetElementsByLDispoV1Async(deliveryUnit.Id);
-                    var deliveryUnitItems = itemsV1.Select(e => new DeliveryUnitItem(e)).ToArray();
-                    return deliveryUnitItems;
+                    return itemsV1.Select(e => new DeliveryUnitItem(e)).ToArray();
                 case 2:
                     // At item level 2, a unit with no positive id is read through its loadsheet,
                     // but only when the delivery-unit feature is level 3 or higher. Otherwise the
@@ -2011,8 +2010,7 @@ namespace BRATEDOR.PPS.Common.Client.Services
             {
                 case 1:
                     var itemsV1 = await CommunicationService.GetElementsByLDispoV1Async(deliveryUnit.Id);
-                    var deliveryUnitItems = itemsV1.Select(e => new DeliveryUnitItem(e)).ToArray();
-                    return deliveryUnitItems;
+                    return itemsV1.Select(e => new DeliveryUnitItem(e)).ToArray();
                 case 2:
                     if (await GetUsedFeatureLevelAsync(ServerFeature.DeliveryUnit) >= 3 &&
                         deliveryUnit is DeliveryUnit duV2 && duV2.Id <= 0)

@@ -73,8 +73,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Communication
 
             try
             {
-                var result = await Task.Run(() => operation(channel));
-                return result;
+                return await Task.Run(() => operation(channel));
             }
             finally
             {
@@ -107,14 +106,12 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Communication
 
         public async Task<FeatureLevels> GetAvailableFeaturesAsync()
         {
-            var info = await this.InvokeContract(c => c.GetAvailableFeatures());
-            return info;
+            return await this.InvokeContract(c => c.GetAvailableFeatures());
         }
 
         public async Task<SessionTokenV1> GetSessionTokenAsync(string username, string password)
         {
-            var result = await this.InvokeContract(c => c.GetSessionTokenV1(username, password ?? String.Empty));
-            return result;
+            return await this.InvokeContract(c => c.GetSessionTokenV1(username, password ?? String.Empty));
         }
 
         /// <summary>
@@ -122,8 +119,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Communication
         /// </summary>
         public async Task<bool> KeepSessionAliveAsync(SessionTokenV1 sessionToken)
         {
-            var result = await this.InvokeContract(c => c.KeepSessionAliveV1(sessionToken));
-            return result;
+            return await this.InvokeContract(c => c.KeepSessionAliveV1(sessionToken));
         }
         #region MobileInfo
         public async Task SendMobileInfoV1Async(SessionTokenV1 sessionToken, MobileInfoV1 mobileInfo)
@@ -135,36 +131,31 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Communication
         #region Functions
         public async Task<FunctionsVisibility> GetFunctionsVisibilityAsync()
         {
-            var info = await this.InvokeContract(c => c.GetFunctionsVisibility());
-            return info;
+            return await this.InvokeContract(c => c.GetFunctionsVisibility());
         }
         #endregion Functions
 
         #region ArticleInfo
         public async Task<ArticleV1> GetArticleInfoV1Async(string electronicId)
         {
-            var info = await this.InvokeContract(c => c.GetArticleInfoV1(electronicId));
-            return info;
+            return await this.InvokeContract(c => c.GetArticleInfoV1(electronicId));
         }
         #endregion ArticleInfo
 
         #region Store (Position & Commission)
         public async Task<StorePositionV1> GetStorePositionV1Async(string electronicId)
         {
-            var info = await this.InvokeContract(c => c.GetStorePositionV1(electronicId));
-            return info;
+            return await this.InvokeContract(c => c.GetStorePositionV1(electronicId));
         }
 
         public async Task<StoreCommissDetailV1> GetStoreCommissV1Async(string electronicId)
         {
-            var info = await this.InvokeContract(c => c.GetStoreCommissV1(electronicId));
-            return info;
+            return await this.InvokeContract(c => c.GetStoreCommissV1(electronicId));
         }
 
         public async Task<ArticlePositionV1> GetArticlePositionV1Async(string electronicId)
         {
-            var info = await this.InvokeContract(c => c.GetArticlePositionV1(electronicId));
-            return info;
+            return await this.InvokeContract(c => c.GetArticlePositionV1(electronicId));
         }
         #endregion Store (Position & Commission)
 
@@ -196,8 +187,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Communication
         /// </summary>
         public async Task<StoreV1[]> GetStoresV1Async()
         {
-            var result = await this.InvokeContract(c => c.GetStoresV1());
-            return result;
+            return await this.InvokeContract(c => c.GetStoresV1());
         }
 
         /// <summary>
@@ -205,8 +195,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Communication
         /// </summary>
         public async Task<StorePositionV1[]> GetStorePositionsV1Async()
         {
-            var result = await this.InvokeContract(c => c.GetStorePositionsV1());
-            return result;
+            return await this.InvokeContract(c => c.GetStorePositionsV1());
         }
 
         /// <summary>
@@ -215,8 +204,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Communication
         /// <param name="storeId">The store id.</param>
         public async Task<StorePackageShortV1[]> GetStorePackagesShortV1Async(UInt32 storeId)
         {
-            var result = await this.InvokeContract(c => c.GetStorePackagesShortV1(storeId));
-            return result;
+            return await this.InvokeContract(c => c.GetStorePackagesShortV1(storeId));
         }
 
         /// <summary>
@@ -225,8 +213,7 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Communication
         /// <param name="storePosition_Id">The store position id.</param>
         public async Task<StorePackageV1[]> GetStorePositionPackagesV1Async(Int32 storePosition_Id)
         {
-            var result = await this.InvokeContract(c => c.GetStorePositionPackagesV1(storePosition_Id));
-            return result;
+            return await this.InvokeContract(c => c.GetStorePositionPackagesV1(storePosition_Id));
         }
 
         #endregion StorePackage
@@ -234,32 +221,27 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Communication
         #region DeliveryUnit
         public async Task<DeliveryUnitV1[]> GetDeliveryUnitsV1Async(DeliveryUnitFilterV1 filter)
         {
-            var result = await this.InvokeContract(c => c.GetDeliveryUnitsV1(filter));
-            return result;
+            return await this.InvokeContract(c => c.GetDeliveryUnitsV1(filter));
         }
 
         public async Task<DeliveryUnitV1> GetDeliveryUnitV1Async(string electronicId)
         {
-            var result = await this.InvokeContract(c => c.GetDeliveryUnitV1(electronicId));
-            return result;
+            return await this.InvokeContract(c => c.GetDeliveryUnitV1(electronicId));
         }
 
         public async Task<DeliveryUnitV1> GetDeliveryUnitByIdV1Async(Int32 deliveryUnit_Id)
         {
-            var result = await this.InvokeContract(c => c.GetDeliveryUnitByIdV1(deliveryUnit_Id));
-            return result;
+            return await this.InvokeContract(c => c.GetDeliveryUnitByIdV1(deliveryUnit_Id));
         }
 
         public async Task<DeliveryUnitPosItemV1[]> GetDeliveryUnitForCheckV1Async(SessionTokenV1 sessionToken, Int32 deliveryUnit_Id, Boolean reset)
         {
-            var result = await this.InvokeContract(c => c.GetDeliveryUnitForCheckV1(sessionToken, deliveryUnit_Id, reset));
-            return result;
+            return await this.InvokeContract(c => c.GetDeliveryUnitForCheckV1(sessionToken, deliveryUnit_Id, reset));
         }
 
         public async Task<DeliveryUnitPosItemV1[]> GetDeliveryUnitDetailsV1Async(Int32 deliveryUnit_Id)
         {
-            var result = await this.InvokeContract(c => c.GetDeliveryUnitDetailsV1(deliveryUnit_Id));
-            return result;
+            return await this.InvokeContract(c => c.GetDeliveryUnitDetailsV1(deliveryUnit_Id));
         }
 
         public async Task CheckDeliveryUnitPositionV1Async(SessionTokenV1 sessionToken, Int32 deliveryUnitPos_Id, Boolean reset)
@@ -277,20 +259,17 @@ namespace BRATEDOR.BELRAVEL.Common.Client.Communication
 
         public async Task<StorageResourceV1[]> GetStorageResourcesV1Async()
         {
-            var result = await this.InvokeContract(c => c.GetStorageResourcesV1());
-            return result;
+            return await this.InvokeContract(c => c.GetStorageResourcesV1());
         }
 
         public async Task<TransportDetailV1[]> GetTransportsV1Async(UInt32? resourceId = null)
         {
-            var result = await this.InvokeContract(c => c.GetTransportsV1(resourceId));
-            return result;
+            return await this.InvokeContract(c => c.GetTransportsV1(resourceId));
         }
 
         public async Task<TransportDetailV1[]> GetTransportsByDeliveryUnitV1Async(Int32 deliveryUnit_Id)
         {
-            var result = await this.InvokeContract(c => c.GetTransportsByDeliveryUnitV1(deliveryUnit_Id));
-            return result;
+            return await this.InvokeContract(c => c.GetTransportsByDeliveryUnitV1(deliveryUnit_Id));
         }
 
         public async Task ChangeTransportStateV1Async(Int32 transport_Id, UInt16 newState)
