@@ -8,7 +8,7 @@ using ZXing;
 namespace lanbeVia.Tests.Jobs.PpsA
 {
     /// <summary>
-    /// The app's start (issue 6) and PPS1 job 1 (log in, log out, session kept and lost) through the phone and the
+    /// The app's start and PPS1 job 1 (log in, log out, session kept and lost) through the phone and the
     /// yard server with Data/pps-a.json. One collection: the phones run one after another.
     /// </summary>
     [Collection("PpsA")]
