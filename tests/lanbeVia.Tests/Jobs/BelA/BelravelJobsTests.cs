@@ -8,7 +8,7 @@ using YardServer;
 namespace lanbeVia.Tests.Jobs.BelA
 {
     /// <summary>
-    /// BELRAVEL jobs 1-7 (DESIGN.md section 4) through the phone and the yard server stand-in, with
+    /// BELRAVEL jobs 1-7 through the phone and the yard server stand-in, with
     /// the data of Jobs/Data/bel-a.json.
     /// </summary>
     public class BelravelJobsTests
