@@ -52,7 +52,7 @@ namespace lanbeVia.Tests.Jobs.BelA
         [Fact]
         public void Job1_LogInKeepTheSessionLogOutAndLoseTheSession()
         {
-            using var yard = new Yard(DataFile, TimeSpan.FromSeconds(4));
+            using var yard = new Yard(DataFile, TimeSpan.FromSeconds(10));
             using var phone = LoggedInPhone(yard);
 
             // a page that validates the session stays open while the server keeps it
@@ -66,7 +66,7 @@ namespace lanbeVia.Tests.Jobs.BelA
             phone.Do("tap Log in");
             phone.Do("type User mueller");
             Until(phone, "type Password 1234", "mueller - Log out");
-            Thread.Sleep(TimeSpan.FromSeconds(6));
+            Thread.Sleep(TimeSpan.FromSeconds(12));
 
             // the server has dropped the session: the login is asked again and the page stays
             Assert.Contains("[Button] Cancel", Until(phone, "tap Rebook", "[Button] Cancel"));

@@ -99,10 +99,10 @@ namespace lanbeVia.Tests.Jobs.PpsA
         [Fact]
         public void Job1_ALostSessionAsksForLoginAgainAndKeepsThePage()
         {
-            using var yard = new Yard("pps-a.json", TimeSpan.FromSeconds(3));
+            using var yard = new Yard("pps-a.json", TimeSpan.FromSeconds(10));
             using var phone = new Phone(Phone.Pps1(yard.Port));
             phone.LogIn("Meier", "1234");
-            Thread.Sleep(4000);
+            Thread.Sleep(12000);
 
             Assert.Contains("[Button] Cancel", phone.Do("tap Store overview"));
             phone.Do("type User Meier");
