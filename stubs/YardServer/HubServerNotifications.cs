@@ -6,7 +6,7 @@ namespace YardServer
 {
     /// <summary>
     /// Each IServerNotificationContract event goes to every phone connected to the hub, as the
-    /// client method of the same name (the names 010 registers with hubProxy.On).
+    /// client method of the same name (the names the BELRAVEL client registers with hubProxy.On).
     /// </summary>
     public sealed class HubServerNotifications : IServerNotificationContract
     {

@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android: the Android types that 002_lanbeViaDroid calls, for the phone stand-in (stubs/Android/Phone).
+// Stand-in for Mono.Android: the Android types that lanbeVia.Droid calls, for the phone stand-in (stubs/Android/Phone).
 using System;
 using System.Collections.Generic;
 

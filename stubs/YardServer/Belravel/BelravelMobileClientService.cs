@@ -1,4 +1,4 @@
-// Part of the yard server stand-in: the BELRAVEL yard server's mobile service (011 IMobileClientContract) on in-memory data.
+// Part of the yard server stand-in: the BELRAVEL yard server's mobile service (BRATEDOR.BELRAVEL.ServiceContract's IMobileClientContract) on in-memory data.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +10,7 @@ using BRATEDOR.BELRAVEL.ServiceContract.Tools;
 namespace YardServer.Belravel
 {
     /// <summary>
-    /// Answers the operations the BELRAVEL client (010) calls. Lookups that find nothing give null,
+    /// Answers the operations the BELRAVEL client (BRATEDOR.BELRAVEL.Common.Client) calls. Lookups that find nothing give null,
     /// lists are never null, and a call that cannot be done throws, which the caller gets as a SOAP
     /// fault. Changes go to the phones as IServerNotificationContract events; a rebook request is
     /// answered by ResponseRebook(sessionId, isOk) after the call has returned.
@@ -372,7 +372,7 @@ namespace YardServer.Belravel
 
         #endregion
 
-        #region Not called by the client (010)
+        #region Not called by the client
 
         public void SendMobileInfoV1(SessionTokenV1 sessionToken, MobileInfoV1 mobileInfo) => throw new NotImplementedException();
         public TransportDetailV1 GetTransportDetailByStoreCommissV1(int storeCommiss_Id) => throw new NotImplementedException();

@@ -1,4 +1,4 @@
-// Part of the yard server stand-in: the PPS yard server's mobile service (008 IMobileClientContract) on in-memory data.
+// Part of the yard server stand-in: the PPS yard server's mobile service (BRATEDOR.PPS.ServiceContract's IMobileClientContract) on in-memory data.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -11,7 +11,7 @@ using BRATEDOR.PPS.ServiceContract.Operation;
 namespace YardServer.Pps
 {
     /// <summary>
-    /// Answers the operations the PPS client (007) calls at feature level 5 (article states at level
+    /// Answers the operations the PPS client (BRATEDOR.PPS.Common.Client) calls at feature level 5 (article states at level
     /// 4); the older versions are not answered. Lookups that find nothing give null, lists are never
     /// null, and a call that cannot be done throws, which the caller gets as a SOAP fault.
     /// </summary>
@@ -391,7 +391,7 @@ namespace YardServer.Pps
 
         #endregion
 
-        #region Not called by the client (007 uses level 5)
+        #region Not called by the client (it uses level 5)
 
         public IEnumerable<LagerplatzGruppeV1> GetLagerplatzGruppenV1(SessionTokenV1 sessionToken) => throw new NotImplementedException();
         public LagerplatzV1 GetLagerplatzByElectronicIdV1(string electronicId) => throw new NotImplementedException();
