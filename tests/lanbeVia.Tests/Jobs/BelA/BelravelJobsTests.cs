@@ -8,7 +8,8 @@ using YardServer;
 namespace lanbeVia.Tests.Jobs.BelA
 {
     /// <summary>
-    /// BELRAVEL jobs 1-7 through the phone and the yard server stand-in, with
+    /// BELRAVEL log in and session, settings, menu, rebook, position rebook, position check and store
+    /// overview through the phone and the yard server stand-in, with
     /// the data of Jobs/Data/bel-a.json.
     /// </summary>
     public class BelravelJobsTests
@@ -50,7 +51,7 @@ namespace lanbeVia.Tests.Jobs.BelA
         }
 
         [Fact]
-        public void Job1_LogInKeepTheSessionLogOutAndLoseTheSession()
+        public void LogInKeepTheSessionLogOutAndLoseTheSession()
         {
             using var yard = new Yard(DataFile, TimeSpan.FromSeconds(10));
             using var phone = LoggedInPhone(yard);
@@ -75,7 +76,7 @@ namespace lanbeVia.Tests.Jobs.BelA
         }
 
         [Fact]
-        public void Job2_SettingsWithTheBelravelDeliveryUnitListFilters()
+        public void SettingsWithTheBelravelDeliveryUnitListFilters()
         {
             using var yard = new Yard(DataFile);
             using var phone = new Phone(Phone.Belravel(yard.Port), "Newland", "MT90");
@@ -106,7 +107,7 @@ namespace lanbeVia.Tests.Jobs.BelA
         }
 
         [Fact]
-        public void Job3_MenuByTheServerAndScanToStartAJob()
+        public void MenuByTheServerAndScanToStartAJob()
         {
             using var yard = new Yard(DataFile);
             using var phone = LoggedInPhone(yard);
@@ -129,7 +130,7 @@ namespace lanbeVia.Tests.Jobs.BelA
         }
 
         [Fact]
-        public void Job4_RebookAnArticleWithItsCarrierToASearchedPosition()
+        public void RebookAnArticleWithItsCarrierToASearchedPosition()
         {
             using var yard = new Yard(DataFile);
             using var phone = LoggedInPhone(yard);
@@ -150,7 +151,7 @@ namespace lanbeVia.Tests.Jobs.BelA
         }
 
         [Fact]
-        public void Job4_ARefusedRebookAsksThenForces()
+        public void ARefusedRebookAsksThenForces()
         {
             using var yard = new Yard(DataFile);
             using var phone = LoggedInPhone(yard);
@@ -166,7 +167,7 @@ namespace lanbeVia.Tests.Jobs.BelA
         }
 
         [Fact]
-        public void Job4_NoRebookAnswerThroughTheHubFailsAfterTheTimeout()
+        public void NoRebookAnswerThroughTheHubFailsAfterTheTimeout()
         {
             using var yard = new Yard(DataFile);
             // without notifications the phone starts no hub, so no ResponseRebook reaches it
@@ -183,7 +184,7 @@ namespace lanbeVia.Tests.Jobs.BelA
         }
 
         [Fact]
-        public void Job5_RebookAWholePositionOntoAnother()
+        public void RebookAWholePositionOntoAnother()
         {
             using var yard = new Yard(DataFile);
             using var phone = LoggedInPhone(yard, ("rebook_bypositionsenabled", true));
@@ -198,7 +199,7 @@ namespace lanbeVia.Tests.Jobs.BelA
         }
 
         [Fact]
-        public void Job6_CheckAnArticlesPositionAndCorrectIt()
+        public void CheckAnArticlesPositionAndCorrectIt()
         {
             using var yard = new Yard(DataFile);
             using var phone = LoggedInPhone(yard);
@@ -215,7 +216,7 @@ namespace lanbeVia.Tests.Jobs.BelA
         }
 
         [Fact]
-        public void Job7_StoreOverviewAndPositionDetails()
+        public void StoreOverviewAndPositionDetails()
         {
             using var yard = new Yard(DataFile);
             using var phone = LoggedInPhone(yard);

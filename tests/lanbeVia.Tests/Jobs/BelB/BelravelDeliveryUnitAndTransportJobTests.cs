@@ -6,7 +6,7 @@ using Xunit;
 namespace lanbeVia.Tests.Jobs.BelB
 {
     /// <summary>
-    /// BELRAVEL jobs 10-13 (delivery unit check, delivery unit lists, transports, live updates) through the
+    /// BELRAVEL delivery unit check, delivery unit lists, transports and live updates through the
     /// phone and the yard server with Data/bel-b.json.
     /// </summary>
     public class BelravelDeliveryUnitAndTransportJobTests
@@ -29,7 +29,7 @@ namespace lanbeVia.Tests.Jobs.BelB
         private static ushort PosState(Yard yard, int id) => yard.Data.Belravel.DeliveryUnitPositions.Single(p => p.Id == id).State.UnderlyingValue;
 
         [Fact]
-        public void Job10_CheckDeliveryUnitItemByItemResetRecheckAndSetChecked()
+        public void CheckDeliveryUnitItemByItemResetRecheckAndSetChecked()
         {
             using var yard = new Yard("bel-b.json");
             using var phone = LoggedIn(yard);
@@ -79,7 +79,7 @@ namespace lanbeVia.Tests.Jobs.BelB
         }
 
         [Fact]
-        public void Job11_DeliveryUnitListsForCheckViewAndTransportsWithDetails()
+        public void DeliveryUnitListsForCheckViewAndTransportsWithDetails()
         {
             using var yard = new Yard("bel-b.json");
             using var phone = LoggedIn(yard);
@@ -120,7 +120,7 @@ namespace lanbeVia.Tests.Jobs.BelB
         }
 
         [Fact]
-        public void Job12_TransportsByResourceAcceptCarryOutByRebookAndSetDone()
+        public void TransportsByResourceAcceptCarryOutByRebookAndSetDone()
         {
             using var yard = new Yard("bel-b.json");
             using var phone = LoggedIn(yard);
@@ -191,7 +191,7 @@ namespace lanbeVia.Tests.Jobs.BelB
         }
 
         [Fact]
-        public void Job13_ChangesThroughOnePhoneReachTheOtherPhonesCheckListAndTransports()
+        public void ChangesThroughOnePhoneReachTheOtherPhonesCheckListAndTransports()
         {
             using var yard = new Yard("bel-b.json");
             using var phoneA = LoggedIn(yard);

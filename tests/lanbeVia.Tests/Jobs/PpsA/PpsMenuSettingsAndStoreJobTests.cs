@@ -7,7 +7,7 @@ using Xunit;
 
 namespace lanbeVia.Tests.Jobs.PpsA
 {
-    /// <summary>PPS1 jobs 2, 3, 7, 13, 15 and PPS4's job 16 through the phone and the yard server with Data/pps-a.json (job 13 also on BELRAVEL with bel-a.json).</summary>
+    /// <summary>PPS1 settings, main menu, store overview, hub state and error bar, and PPS4's fixed menu, through the phone and the yard server with Data/pps-a.json (the hub state also on BELRAVEL with bel-a.json).</summary>
     [Collection("PpsA")]
     public class PpsMenuSettingsAndStoreJobTests
     {
@@ -31,7 +31,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
         private static JsonElement Preferences(Phone phone) => JsonDocument.Parse(File.ReadAllText(phone.PreferencesFile)).RootElement;
 
         [Fact]
-        public void Job2_SettingsAreShownAndStoredInThePreferences()
+        public void SettingsAreShownAndStoredInThePreferences()
         {
             using var yard = new Yard("pps-a.json");
             using var phone = new Phone(Phone.Pps1(yard.Port));
@@ -74,7 +74,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
         }
 
         [Fact]
-        public void Job3_TheMenuFollowsTheServersFeatureLevelsAndAScannedArticleOpensRebook()
+        public void TheMenuFollowsTheServersFeatureLevelsAndAScannedArticleOpensRebook()
         {
             using var yard = new Yard("pps-a.json");
             // The server turns delivery units off (the contract's levels are set only by deserialising).
@@ -89,7 +89,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
         }
 
         [Fact]
-        public void Job3_AnUnknownCodeOpensRebookWithArticleNotFound()
+        public void AnUnknownCodeOpensRebookWithArticleNotFound()
         {
             using var yard = new Yard("pps-a.json");
             using var phone = LoggedIn(yard, "Newland", "MT90");
@@ -100,7 +100,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
         }
 
         [Fact]
-        public void Job7_StoreOverviewShowsStoresPositionsAndAPositionsPackages()
+        public void StoreOverviewShowsStoresPositionsAndAPositionsPackages()
         {
             using var yard = new Yard("pps-a.json");
             using var phone = LoggedIn(yard);
@@ -116,7 +116,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
         }
 
         [Fact]
-        public void Job13_SettingsShowTheHubConnectedWhenTheServerHasNotificationsActive()
+        public void SettingsShowTheHubConnectedWhenTheServerHasNotificationsActive()
         {
             using var yard = new Yard("pps-a.json");
             using var phone = new Phone(Phone.Pps1(yard.Port));
@@ -129,7 +129,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
         }
 
         [Fact]
-        public void Job15_AnUnreachableServerShowsTheErrorBarAndItsDetails()
+        public void AnUnreachableServerShowsTheErrorBarAndItsDetails()
         {
             using var phone = new Phone(Phone.Pps1(FreePort()));
 
@@ -140,7 +140,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
         }
 
         [Fact]
-        public void Job16_Pps4ShowsItsFixedMenuAndTalksToNoServer()
+        public void Pps4ShowsItsFixedMenuAndTalksToNoServer()
         {
             var preferences = Phone.Pps1(FreePort());
             preferences["server_type"] = "PPS4";

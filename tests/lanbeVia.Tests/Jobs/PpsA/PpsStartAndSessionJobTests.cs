@@ -8,7 +8,7 @@ using ZXing;
 namespace lanbeVia.Tests.Jobs.PpsA
 {
     /// <summary>
-    /// The app's start and PPS1 job 1 (log in, log out, session kept and lost) through the phone and the
+    /// The app's start and PPS1's log in, log out, session kept and lost, through the phone and the
     /// yard server with Data/pps-a.json. One collection: the phones run one after another.
     /// </summary>
     [Collection("PpsA")]
@@ -81,7 +81,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
         }
 
         [Fact]
-        public void Job1_LogInKeepTheSessionAndLogOut()
+        public void LogInKeepTheSessionAndLogOut()
         {
             using var yard = new Yard("pps-a.json");
             using var phone = new Phone(Phone.Pps1(yard.Port));
@@ -97,7 +97,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
         }
 
         [Fact]
-        public void Job1_ALostSessionAsksForLoginAgainAndKeepsThePage()
+        public void ALostSessionAsksForLoginAgainAndKeepsThePage()
         {
             using var yard = new Yard("pps-a.json", TimeSpan.FromSeconds(10));
             using var phone = new Phone(Phone.Pps1(yard.Port));
@@ -110,7 +110,7 @@ namespace lanbeVia.Tests.Jobs.PpsA
         }
 
         [Fact]
-        public void Job1_LoginWantsAUserAndTheRightPassword()
+        public void LoginWantsAUserAndTheRightPassword()
         {
             using var yard = new Yard("pps-a.json");
             using var phone = new Phone(Phone.Pps1(yard.Port));

@@ -6,7 +6,7 @@ using Xunit;
 namespace lanbeVia.Tests.Jobs.PpsB
 {
     /// <summary>
-    /// PPS1 jobs 4 and 8 to 11 (rebook, quality check, store in, delivery unit check and list) run
+    /// PPS1 rebook, quality check, store in, delivery unit check and list, run
     /// from the phone's start against the yard server with pps-b.json.
     /// </summary>
     public class PpsBJobsTests
@@ -29,7 +29,7 @@ namespace lanbeVia.Tests.Jobs.PpsB
         }
 
         [Fact]
-        public void Job4_RebookFoundArticleToSearchedPosition_AsksOnConflictThenForces()
+        public void RebookFoundArticleToSearchedPosition_AsksOnConflictThenForces()
         {
             using var yard = new Yard("pps-b.json");
             using var phone = LoggedIn(yard);
@@ -93,7 +93,7 @@ namespace lanbeVia.Tests.Jobs.PpsB
         }
 
         [Fact]
-        public void Job8_QualityCheck_FilterSearchHoldResetScrap()
+        public void QualityCheck_FilterSearchHoldResetScrap()
         {
             using var yard = new Yard("pps-b.json");
             using var phone = LoggedIn(yard);
@@ -133,7 +133,7 @@ namespace lanbeVia.Tests.Jobs.PpsB
         }
 
         [Fact]
-        public void Job9_StoreIn_RebooksSelectedRackByItsRackNumber()
+        public void StoreIn_RebooksSelectedRackByItsRackNumber()
         {
             using var yard = new Yard("pps-b.json");
             using var phone = LoggedIn(yard);
@@ -150,7 +150,7 @@ namespace lanbeVia.Tests.Jobs.PpsB
         }
 
         [Fact]
-        public void Job10_CheckDeliveryUnitItemByItem_ThenRecheck()
+        public void CheckDeliveryUnitItemByItem_ThenRecheck()
         {
             using var yard = new Yard("pps-b.json");
             DeliveriesToday(yard);
@@ -170,7 +170,7 @@ namespace lanbeVia.Tests.Jobs.PpsB
         }
 
         [Fact]
-        public void Job10_SetDeliveryUnitChecked_NeedsTrailerNumber()
+        public void SetDeliveryUnitChecked_NeedsTrailerNumber()
         {
             // The PPS client CompFrc (4) sets a delivery unit checked, with a trailer number it needs.
             var compFrcData = Path.Combine(Path.GetTempPath(), "pps-b-compfrc-" + Guid.NewGuid().ToString("N") + ".json");
@@ -194,7 +194,7 @@ namespace lanbeVia.Tests.Jobs.PpsB
         }
 
         [Fact]
-        public void Job11_DeliveryUnitList_ByDayAndDetails()
+        public void DeliveryUnitList_ByDayAndDetails()
         {
             using var yard = new Yard("pps-b.json");
             DeliveriesToday(yard);
